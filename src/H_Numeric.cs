@@ -74,15 +74,15 @@ public static class H_Numeric {
 
         var x = new pn.Matrix<string>();
 
-        x.nr = (ulong)o.GetLength(0);
-        x.nc = (ulong)o.GetLength(1);
+        x.RowCount = (ulong)o.GetLength(0);
+        x.ColumnCount = (ulong)o.GetLength(1);
 
         // Values are laid out column by column, so a 2x3 input is stored as
         // [0,0],[1,0],[0,1],[1,1],[0,2],[1,2].
-        for (ulong c = 0; c < x.nc; c++) {
-            for (ulong r = 0; r < x.nr; r++) {
+        for (ulong c = 0; c < x.ColumnCount; c++) {
+            for (ulong r = 0; r < x.RowCount; r++) {
                 // A null cell throws here, because ToString is called on it.
-                x.v.Add(o[r, c].ToString());
+                x.Values.Add(o[r, c].ToString());
             }
         }
 
@@ -95,12 +95,12 @@ public static class H_Numeric {
 
         var x = new pn.Matrix<double>();
 
-        x.nr = (ulong)o.GetLength(0);
-        x.nc = (ulong)o.GetLength(1);
+        x.RowCount = (ulong)o.GetLength(0);
+        x.ColumnCount = (ulong)o.GetLength(1);
 
-        for (ulong c = 0; c < x.nc; c++) {
-            for (ulong r = 0; r < x.nr; r++) {
-                x.v.Add(o[r, c]);
+        for (ulong c = 0; c < x.ColumnCount; c++) {
+            for (ulong r = 0; r < x.RowCount; r++) {
+                x.Values.Add(o[r, c]);
             }
         }
 
@@ -112,13 +112,36 @@ public static class H_Numeric {
 
         var x = new pn.Matrix<string>();
 
-        x.nr = (ulong)o.GetLength(0);
-        x.nc = (ulong)o.GetLength(1);
+        x.RowCount = (ulong)o.GetLength(0);
+        x.ColumnCount = (ulong)o.GetLength(1);
 
-        for (ulong c = 0; c < x.nc; c++) {
-            for (ulong r = 0; r < x.nr; r++) {
-                x.v.Add(o[r, c]);
+        for (ulong c = 0; c < x.ColumnCount; c++) {
+            for (ulong r = 0; r < x.RowCount; r++) {
+                x.Values.Add(o[r, c]);
             }
+        }
+
+        return x;
+    }
+
+    /// <summary>
+    /// Reads a matrix's column-by-column Values back into rows and columns.
+    /// </summary>
+    public static object[,] bond_matrix_to_array2d(pn.Matrix<double> m) {
+        return bond_matrix_to_array2d_xlabels(m, null);
+    }
+
+    /// <summary>
+    /// As bond_matrix_to_array2d, with one more column in front that holds the labels, one per row.
+    /// </summary>
+    public static object[,] bond_matrix_to_array2d_xlabels<T>(pn.Matrix<T> m, List<string> labels) {
+        int nr = (int)m.RowCount, nc = (int)m.ColumnCount, shift = labels == null ? 0 : 1;
+
+        var x = new object[nr, nc + shift];
+
+        for (int r = 0; r < nr; r++) {
+            if (shift == 1 && r < labels.Count) x[r, 0] = labels[r];
+            for (int c = 0; c < nc; c++) x[r, c + shift] = m.Values[c * nr + r];
         }
 
         return x;

@@ -141,8 +141,8 @@ public static class Parietal {
                 // An engine error string is returned to the cell in place of the table.
                 if (msg.error != null) return msg.error;
 
-                int nr = (int)msg.results_block.nr;
-                int nc = (int)msg.results_block.nc;
+                int nr = (int)msg.results_block.RowCount;
+                int nc = (int)msg.results_block.ColumnCount;
                 var vals = H_Numeric.bond_matrix_to_array2d(msg.results_block);
 
                 // One header row is added above the nr result rows; the four header labels assume

@@ -1,6 +1,4 @@
-using C3;
 using ExcelDna.Integration;
-using Pantheon.Core.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -8,13 +6,9 @@ using System.Drawing;
 using System.Windows.Forms;
 using ZeroMQ;
 
-using Parietal = parietal.Local.Parietal;
-
 using miniExcel = Microsoft.Office.Interop.Excel;
 
-using pn = pantheon;
-using pnMarshal = Pantheon.MarshalBond<pantheon.Request>;
-using pnSerialize = Pantheon.MarshalBond<pantheon.PolyModel>;
+using pnSerialize = pnSerialize<pn.PolyModel>;
 
 namespace parietal
 {
@@ -411,7 +405,7 @@ namespace parietal
             var rqModel = new pn.PolyModel();
             // Two-level packing: the Levene model is serialized into PolyModel.child, then the
             // PolyModel into the request. Process unpacks in the reverse order.
-            rqModel.child = Pantheon.MarshalBond<pn.Levene>.doSerialization(m);
+            rqModel.child = pnSerialize<pn.Levene>.doSerialization(m);
             rq.polyModel = pnSerialize.doSerialization(rqModel);
 
             return pnMarshal.doMarshaling(rq);

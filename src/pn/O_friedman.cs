@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Bond;
 using Bond.Protocols;
 using Bond.IO.Unsafe;
-using BondStructs;
 
 namespace pn
 {

@@ -5,7 +5,6 @@ using Bond;
 using Bond.Protocols;
 using Bond.IO.Unsafe;
 using Bond.Tag;
-using BondStructs;
 
 namespace pn
 {  

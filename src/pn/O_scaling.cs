@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Bond;
 using Bond.Protocols;
 using Bond.IO.Unsafe;
-using BondStructs;
 
 namespace pn
 {

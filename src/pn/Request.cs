@@ -2,7 +2,6 @@ using System.CodeDom.Compiler;
 using Bond;
 using Bond.Protocols;
 using Bond.IO.Unsafe;
-using BondStructs;
 
 namespace pn
 {
