@@ -8,9 +8,11 @@ using Xunit;
 /// <summary>A fresh workbook whose first sheet holds the rows given, and the selection over them.</summary>
 static class Sheets
 {
+    public static Application App => (Application)ExcelDnaUtil.Application;
+
     public static Worksheet Fill(object[,] rows)
     {
-        var app = (Application)ExcelDnaUtil.Application;
+        var app = App;
         app.ActiveWorkbook = new Workbook(app);
         var sheet = (Worksheet)app.ActiveWorkbook.ActiveSheet;
         var block = sheet.Range[sheet.Cells[1, 1], sheet.Cells[rows.GetLength(0), rows.GetLength(1)]];

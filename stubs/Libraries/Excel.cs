@@ -76,11 +76,15 @@ namespace Microsoft.Office.Interop.Excel
         /// <summary>Range[first, last]: the block from first's top-left to last's bottom-right cell.</summary>
         public Range Range => Cells;
 
+        /// <summary>Counts the changes, so that a view of the sheet knows when to redraw.</summary>
+        public int Version { get; private set; }
+
         public object Get(int row, int column) => values.TryGetValue((row, column), out var v) ? v : null;
 
         /// <summary>Numbers are held as double, as Excel holds them.</summary>
         public void Set(int row, int column, object value)
         {
+            Version++;
             if (value == null) values.Remove((row, column));
             else values[(row, column)] = value is string || value is bool || !(value is IConvertible) ? value : Convert.ToDouble(value);
         }

@@ -1,0 +1,56 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Excel = Microsoft.Office.Interop.Excel;
+
+/// <summary>The engine stand-in in this process and the add-in opened on it, as the host opens it; dialog helpers.</summary>
+static class Rig
+{
+    public static readonly global::Engine.Engine Engine = new global::Engine.Engine();
+
+    static Rig()
+    {
+        new Parietal.MyAddIn().AutoOpen();
+        Thread.Sleep(300);
+    }
+
+    public static Excel.Worksheet ActiveSheet => (Excel.Worksheet)Sheets.App.ActiveWorkbook.ActiveSheet;
+
+    public static T Find<T>(Control form, string name) where T : Control => (T)form.Controls.Find(name, true)[0];
+
+    /// <summary>Clicks a button as the user would, closing each message box it shows; gives their texts.</summary>
+    public static List<string> Click(Form form, string button)
+    {
+        var texts = new List<string>();
+        var timer = new System.Windows.Forms.Timer { Interval = 50 };
+        timer.Tick += (s, e) =>
+        {
+            foreach (var box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+            {
+                texts.Add((string)box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box));
+                box.Close();
+            }
+        };
+        timer.Start();
+        Find<Button>(form, button).PerformClick();
+        timer.Stop();
+        return texts;
+    }
+
+    /// <summary>Selects the items in a list and moves them with the button beside it.</summary>
+    public static void Choose(Form form, string list, string button, params string[] items)
+    {
+        var box = Find<ListBox>(form, list);
+        box.ClearSelected();
+        foreach (var item in items) box.SelectedItems.Add(item);
+        Click(form, button);
+    }
+
+    /// <summary>Kinds the engine received since the count given.</summary>
+    public static List<pn.Kind> ReceivedSince(int count)
+    {
+        lock (Engine.Received) return Engine.Received.Skip(count).ToList();
+    }
+}
