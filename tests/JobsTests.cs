@@ -13,17 +13,6 @@ public class JobsTests
     static readonly double[] X = Enumerable.Range(1, 10).Select(i => (double)i).ToArray();
     static readonly double[] Y = { 2.1, 3.9, 6.2, 7.8, 10.1, 12.2, 13.8, 16.1, 18.0, 20.2 };
 
-    static object[,] Columns(string[] headers, params double[][] columns)
-    {
-        var rows = new object[columns.Max(c => c.Length) + 1, columns.Length];
-        for (int j = 0; j < columns.Length; j++)
-        {
-            rows[0, j] = headers[j];
-            for (int i = 0; i < columns[j].Length; i++) rows[i + 1, j] = columns[j][i];
-        }
-        return rows;
-    }
-
     [Fact]
     public void AutoOpenConnectsTheSocketsToTheEngine()
     {
@@ -35,7 +24,7 @@ public class JobsTests
     public void PnLmSpillsItsCoefficientTableAndShowsEngineErrors()
     {
         Rig.Engine.ToString();
-        var sheet = Sheets.Fill(Columns(new[] { "y", "x" }, Y, X));
+        var sheet = Sheets.Fill(Sheets.Columns(new[] { "y", "x" }, Y, X));
         double sxx = X.Sum(x => Math.Pow(x - X.Average(), 2)), slope = X.Zip(Y, (x, y) => (x - X.Average()) * y).Sum() / sxx;
         double intercept = Y.Average() - slope * X.Average(), rss = X.Zip(Y, (x, y) => Math.Pow(y - intercept - slope * x, 2)).Sum();
 
@@ -60,7 +49,7 @@ public class JobsTests
     [Fact]
     public void LeveneCommitWritesInfoAndStatisticBlocksToANewSheet()
     {
-        Sheets.Fill(Columns(new[] { "b", "a" }, new double[] { 2, 4, 6, 8 }, new double[] { 1, 2, 3, 4 }));
+        Sheets.Fill(Sheets.Columns(new[] { "b", "a" }, new double[] { 2, 4, 6, 8 }, new double[] { 1, 2, 3, 4 }));
         var form = new FormLevene();
         form.Show();
         Assert.Equal(new[] { "a", "b" }, Rig.Find<ListBox>(form, "listBox1").Items.Cast<string>());
@@ -80,7 +69,7 @@ public class JobsTests
     [Fact]
     public void LeveneCommitWithNothingChosenSaysSoAndSendsNothing()
     {
-        var sheet = Sheets.Fill(Columns(new[] { "a", "b" }, X, Y));
+        var sheet = Sheets.Fill(Sheets.Columns(new[] { "a", "b" }, X, Y));
         int before = Rig.Engine.Received.Count;
         var form = new FormLevene();
         form.Show();

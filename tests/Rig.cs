@@ -48,9 +48,35 @@ static class Rig
         Click(form, button);
     }
 
+    /// <summary>Sets an option of a dialog by its label.</summary>
+    public static void Set(Control form, string option, object value)
+    {
+        var control = Find<Control>(form, option);
+        if (control is CheckBox box) box.Checked = (bool)value;
+        else if (control is ComboBox choice) choice.SelectedItem = value;
+        else control.Text = value.ToString();
+    }
+
+    /// <summary>Shows a dialog, chooses the columns of each role in turn, commits it without a message and gives the sheet it wrote.</summary>
+    public static Excel.Worksheet Commit(Form form, params string[][] roles)
+    {
+        form.Show();
+        for (int i = 0; i < roles.Length; i++) Choose(form, "listBox1", "buttonR" + (i == 0 ? "" : "" + (i + 1)), roles[i]);
+        Xunit.Assert.Empty(Click(form, "buttonCommit"));
+        return ActiveSheet;
+    }
+
     /// <summary>Kinds the engine received since the count given.</summary>
     public static List<pn.Kind> ReceivedSince(int count)
     {
         lock (Engine.Received) return Engine.Received.Skip(count).ToList();
     }
+}
+
+static class Results
+{
+    /// <summary>The column whose block has the topic given in row 1.</summary>
+    public static int Topic(this Excel.Worksheet sheet, string topic) => Enumerable.Range(1, 200).First(c => Equals(sheet.Get(1, c), topic));
+
+    public static double Number(this Excel.Worksheet sheet, int row, int column) => (double)sheet.Get(row, column);
 }

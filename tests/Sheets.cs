@@ -1,4 +1,5 @@
 using ExcelDna.Integration;
+using System.Linq;
 using Microsoft.Office.Interop.Excel;
 using Xunit;
 
@@ -19,5 +20,17 @@ static class Sheets
         block.Value2 = rows;
         app.Selection = block;
         return sheet;
+    }
+
+    /// <summary>Rows for Fill: a header row, then the columns side by side.</summary>
+    public static object[,] Columns(string[] headers, params double[][] columns)
+    {
+        var rows = new object[columns.Max(c => c.Length) + 1, columns.Length];
+        for (int j = 0; j < columns.Length; j++)
+        {
+            rows[0, j] = headers[j];
+            for (int i = 0; i < columns[j].Length; i++) rows[i + 1, j] = columns[j][i];
+        }
+        return rows;
     }
 }

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading;
 using Bond;
 using MathNet.Numerics.Distributions;
+using MathNet.Numerics.Statistics;
 using pn;
 using M = MathNet.Numerics.LinearAlgebra.Matrix<double>;
 using V = MathNet.Numerics.LinearAlgebra.Vector<double>;
@@ -21,6 +22,17 @@ namespace Engine
                 [Kind.OLS] = (b, c) => Lm(b.Deserialize<Lm>(), "ordinary least squares"),
                 [Kind.HTLEVENE] = (b, c) => Levene(b.Deserialize<Levene>()),
                 [Kind.CVRIDGE] = (b, c) => CvRidge(b.Deserialize<Cvridge>(), c),
+                [Kind.OLST] = (b, c) => Lm(b.Deserialize<Lm>(), "ordinary least squares"),
+                [Kind.LAD] = (b, c) => Lm(b.Deserialize<Lm>(), "least absolute deviations by IRLS", u => 1 / Math.Max(Math.Abs(u), 1e-6)),
+                [Kind.R_HUBER] = (b, c) => Lm(b.Deserialize<Lm>(), "robust, Huber weights by IRLS", u => Math.Abs(u) <= 1.345 ? 1 : 1.345 / Math.Abs(u)),
+                [Kind.R_ANDREW] = (b, c) => Lm(b.Deserialize<Lm>(), "robust, Andrews weights by IRLS", u => Math.Abs(u) < 1.339 * Math.PI ? (u == 0 ? 1 : Math.Sin(u / 1.339) / (u / 1.339)) : 0),
+                [Kind.R_RAMSAY] = (b, c) => Lm(b.Deserialize<Lm>(), "robust, Ramsay weights by IRLS", u => Math.Exp(-0.3 * Math.Abs(u))),
+                [Kind.R_TUKEY] = (b, c) => Lm(b.Deserialize<Lm>(), "robust, Tukey bisquare weights by IRLS", u => Math.Abs(u) < 4.685 ? Math.Pow(1 - u * u / (4.685 * 4.685), 2) : 0),
+                [Kind.RIDGE] = (b, c) => RidgeFit(b.Deserialize<Ridge>()),
+                [Kind.LASSO] = (b, c) => LassoFit(b.Deserialize<Lasso>()),
+                [Kind.CVLASSO] = (b, c) => CvLasso(b.Deserialize<Cvlasso>(), c),
+                [Kind.GLM] = (b, c) => Glm(b.Deserialize<Glm>()),
+                [Kind.PLSR] = (b, c) => Plsr(b.Deserialize<Plsr>()),
             };
 
         // ---- data in and out ----
@@ -37,6 +49,9 @@ namespace Engine
 
         static M Rows(M x, IEnumerable<int> rows) => M.Build.DenseOfRowVectors(rows.Select(x.Row));
 
+        /// <summary>Rows times the square roots of their weights: least squares on the result is weighted least squares.</summary>
+        static M Scale(M x, V weights) => M.Build.DiagonalOfDiagonalVector(weights.PointwiseSqrt()) * x;
+
         static M WithIntercept(M x) => x.InsertColumn(0, V.Build.Dense(x.RowCount, 1));
 
         static List<string> Labels(bool intercept, List<string> labels) => (intercept ? new[] { "(intercept)" } : new string[0]).Concat(labels).ToList();
@@ -49,13 +64,28 @@ namespace Engine
 
         // ---- regression ----
 
-        /// <summary>Least squares with every statistic O_lm holds.</summary>
-        static O_lm Lm(Lm m, string method)
+        /// <summary>
+        /// Least squares with every statistic O_lm holds; with a weight function of the scaled
+        /// residual, iteratively reweighted (scale: median absolute residual / 0.6745).
+        /// </summary>
+        static O_lm Lm(Lm m, string method, Func<double, double> weight = null)
         {
-            var x = m.add_intercept ? WithIntercept(Data(m.X, "X")) : Data(m.X, "X");
-            var y = Data(m.Y, "Y").Column(0);
-            int n = x.RowCount, k = x.ColumnCount, df = n - k, i0 = m.add_intercept ? 1 : 0;
-            if (df < 2) throw new InputException($"too few rows: {n} rows for {k} coefficients");
+            var x0 = m.add_intercept ? WithIntercept(Data(m.X, "X")) : Data(m.X, "X");
+            var y0 = Data(m.Y, "Y").Column(0);
+            int n = x0.RowCount, k = x0.ColumnCount, df = n - k, i0 = m.add_intercept ? 1 : 0;
+            if (df < 2 || y0.Count != n) throw new InputException($"too few rows: {n} rows for {k} coefficients");
+            var w = V.Build.Dense(n, 1.0);
+            for (int it = 0; weight != null && it < 200; it++)
+            {
+                var r = y0 - x0 * Scale(x0, w).QR().Solve(Scale(y0.ToColumnMatrix(), w).Column(0));
+                double s = r.Select(Math.Abs).Median() / 0.6745;
+                if (s < 1e-12) break;
+                var next = r.Map(v => weight(v / s));
+                if ((next - w).AbsoluteMaximum() < 1e-9) break;
+                w = next;
+            }
+            var x = Scale(x0, w);
+            var y = Scale(y0.ToColumnMatrix(), w).Column(0);
             var inv = x.TransposeThisAndMultiply(x).Inverse();
             var beta = inv * x.TransposeThisAndMultiply(y);
             var yh = x * beta;
@@ -74,8 +104,8 @@ namespace Engine
                 results_block = Bond(M.Build.DenseOfColumnVectors(beta, se, t, p)),
                 y_labels = m.y_labels,
                 x_labels = Labels(m.add_intercept, m.x_labels),
-                yh = yh.ToList(),
-                resid = e.ToList(),
+                yh = (x0 * beta).ToList(),
+                resid = (y0 - x0 * beta).ToList(),
                 rse = Math.Sqrt(s2),
                 df = (ulong)df,
                 rsq = rsq,
@@ -99,44 +129,248 @@ namespace Engine
             return V.Build.DenseOfEnumerable(new[] { y.Average() - means.DotProduct(b) }.Concat(b));
         }
 
-        /// <summary>k-fold cross-validation over points_on_path penalties, from the trace of X'X down to 1e-4 of it.</summary>
-        static O_cvridge CvRidge(Cvridge m, CancellationTokenSource cancel)
+        static O_ridge RidgeFit(Ridge m)
         {
-            var token = Within(cancel, m.timeout_minutes);
-            var x = Data(m.X, "X");
-            var y = Data(m.Y, "Y").Column(0);
-            int n = x.RowCount, k = (int)Math.Max(2, m.kfolds), points = (int)Math.Max(2, m.points_on_path);
-            if (n < 2 * k) throw new InputException($"too few rows ({n}) for {k} folds");
-            var xc = x - M.Build.Dense(n, x.ColumnCount, (r, c) => x.Column(c).Average());
-            double top = xc.TransposeThisAndMultiply(xc).Trace();
-            var alphas = new List<double>();
-            var mse = new List<double[]>();
-            var path = new List<V>();
-            for (int i = 0; i < points && !token.IsCancellationRequested; i++)
+            var (x, y) = (Data(m.X, "X"), Data(m.Y, "Y").Column(0));
+            var b = Ridge(x, y, m.alpha);
+            var yh = WithIntercept(x) * b;
+            return new O_ridge { method = "ridge, unpenalized intercept", coeffs = b.ToList(), yh = yh.ToList(), mse = (y - yh).DotProduct(y - yh) / y.Count, alpha = m.alpha, y_labels = m.y_labels, x_labels = Labels(true, m.x_labels) };
+        }
+
+        /// <summary>
+        /// Elastic net by coordinate descent, minimising |y - b0 - Xb|^2 / 2n + lambda (alpha |b|_1 +
+        /// (1 - alpha) |b|^2 / 2), on standardized columns when asked: the intercept first.
+        /// </summary>
+        static V ElasticNet(M x, V y, double lambda, double alpha, bool standardize)
+        {
+            int n = x.RowCount, p = x.ColumnCount;
+            var means = x.ColumnSums() / n;
+            var xc = x - M.Build.Dense(n, p, (r, c) => means[c]);
+            var sd = V.Build.Dense(p, j => standardize ? Math.Sqrt(xc.Column(j).DotProduct(xc.Column(j)) / n) : 1).Map(v => v > 0 ? v : 1);
+            xc = xc * M.Build.DiagonalOfDiagonalVector(1 / sd);
+            var norms = V.Build.Dense(p, j => xc.Column(j).DotProduct(xc.Column(j)) / n);
+            var b = V.Build.Dense(p);
+            var r = y - y.Average();
+            for (int it = 0; it < 10000; it++)
             {
-                double alpha = top * Math.Pow(1e-4, i / (points - 1.0));
-                mse.Add(Enumerable.Range(0, k).Select(f =>
+                double change = 0;
+                for (int j = 0; j < p; j++)
+                {
+                    double rho = xc.Column(j).DotProduct(r) / n + norms[j] * b[j];
+                    double next = Math.Sign(rho) * Math.Max(0, Math.Abs(rho) - lambda * alpha) / (norms[j] + lambda * (1 - alpha));
+                    if (next == b[j]) continue;
+                    r -= xc.Column(j) * (next - b[j]);
+                    change = Math.Max(change, Math.Abs(next - b[j]));
+                    b[j] = next;
+                }
+                if (change < 1e-10) break;
+            }
+            b = b.PointwiseDivide(sd);
+            return V.Build.DenseOfEnumerable(new[] { y.Average() - means.DotProduct(b) }.Concat(b));
+        }
+
+        static O_lasso LassoFit(Lasso m)
+        {
+            var (x, y) = (Data(m.X, "X"), Data(m.Y, "Y").Column(0));
+            var b = ElasticNet(x, y, m.lambda, m.alpha, m.standardize);
+            var yh = WithIntercept(x) * b;
+            return new O_lasso { method = "elastic net by coordinate descent", coeffs = b.ToList(), yh = yh.ToList(), mse = (y - yh).DotProduct(y - yh) / y.Count, alpha = m.alpha, lambda = m.lambda, y_labels = m.y_labels, x_labels = Labels(true, m.x_labels) };
+        }
+
+        /// <summary>
+        /// k-fold cross-validation (row r in fold r mod k) of a fit over a path of penalties: the
+        /// mean squared error of each fold and the fit on all rows, for each penalty reached before a cancel.
+        /// </summary>
+        static (List<double> used, List<double[]> mse, List<V> path) CrossValidate(M x, V y, int k, IEnumerable<double> penalties, Func<M, V, double, V> fit, CancellationToken token)
+        {
+            int n = x.RowCount;
+            if (n < 2 * k) throw new InputException($"too few rows ({n}) for {k} folds");
+            var result = (used: new List<double>(), mse: new List<double[]>(), path: new List<V>());
+            foreach (var penalty in penalties.TakeWhile(p => !token.IsCancellationRequested))
+            {
+                result.mse.Add(Enumerable.Range(0, k).Select(f =>
                 {
                     var train = Enumerable.Range(0, n).Where(r => r % k != f).ToList();
                     var test = Enumerable.Range(0, n).Where(r => r % k == f).ToList();
-                    var e = V.Build.DenseOfEnumerable(test.Select(r => y[r])) - WithIntercept(Rows(x, test)) * Ridge(Rows(x, train), V.Build.DenseOfEnumerable(train.Select(r => y[r])), alpha);
+                    var e = V.Build.DenseOfEnumerable(test.Select(r => y[r])) - WithIntercept(Rows(x, test)) * fit(Rows(x, train), V.Build.DenseOfEnumerable(train.Select(r => y[r])), penalty);
                     return e.DotProduct(e) / test.Count;
                 }).ToArray());
-                alphas.Add(alpha);
-                path.Add(Ridge(x, y, alpha));
+                result.used.Add(penalty);
+                result.path.Add(fit(x, y, penalty));
             }
-            var result = new O_cvridge { method = $"{k}-fold cross-validated ridge", cancelled_or_timedout = token.IsCancellationRequested, y_labels = m.y_labels };
-            if (alphas.Count == 0) return result;
-            int best = Enumerable.Range(0, alphas.Count).OrderBy(i => mse[i].Average()).First();
-            result.coeffs = path[best].ToList();
-            result.x_labels = Labels(true, m.x_labels);
-            result.yh = (WithIntercept(x) * path[best]).ToList();
-            result.mse = mse[best].Average();
-            result.alpha = alphas[best];
-            result.alpha_path = alphas;
-            result.mse_grid = Bond(M.Build.DenseOfRowArrays(mse));
-            result.reg_path = Bond(M.Build.DenseOfColumnVectors(path));
             return result;
+        }
+
+        /// <summary>points penalties from top down to top * ratio, evenly on a log scale.</summary>
+        static IEnumerable<double> Path(double top, double ratio, uint points) =>
+            Enumerable.Range(0, (int)Math.Max(2, points)).Select(i => top * Math.Pow(ratio, i / (Math.Max(2, points) - 1.0)));
+
+        /// <summary>Fills the cross-validated fields shared by O_cvridge and O_cvlasso; gives the best penalty's index.</summary>
+        static int Best<T>(T o, M x, (List<double> used, List<double[]> mse, List<V> path) cv) where T : ModelOut
+        {
+            dynamic d = o;
+            if (cv.used.Count == 0) return -1;
+            int best = Enumerable.Range(0, cv.used.Count).OrderBy(i => cv.mse[i].Average()).First();
+            d.coeffs = cv.path[best].ToList();
+            d.yh = (WithIntercept(x) * cv.path[best]).ToList();
+            d.mse = cv.mse[best].Average();
+            d.mse_grid = Bond(M.Build.DenseOfRowArrays(cv.mse));
+            d.reg_path = Bond(M.Build.DenseOfColumnVectors(cv.path));
+            return best;
+        }
+
+        /// <summary>Ridge cross-validated over penalties from the trace of X'X (centred) down to 1e-4 of it.</summary>
+        static O_cvridge CvRidge(Cvridge m, CancellationTokenSource cancel)
+        {
+            var token = Within(cancel, m.timeout_minutes);
+            var (x, y) = (Data(m.X, "X"), Data(m.Y, "Y").Column(0));
+            int k = (int)Math.Max(2, m.kfolds);
+            var xc = x - M.Build.Dense(x.RowCount, x.ColumnCount, (r, c) => x.Column(c).Average());
+            var cv = CrossValidate(x, y, k, Path(xc.TransposeThisAndMultiply(xc).Trace(), 1e-4, m.points_on_path), Ridge, token);
+            var o = new O_cvridge { method = $"{k}-fold cross-validated ridge", y_labels = m.y_labels, x_labels = Labels(true, m.x_labels), alpha_path = cv.used, cancelled_or_timedout = token.IsCancellationRequested };
+            int best = Best(o, x, cv);
+            if (best >= 0) o.alpha = cv.used[best];
+            return o;
+        }
+
+        /// <summary>Lasso cross-validated over lambdas from the smallest that zeroes every coefficient down to 1e-3 of it.</summary>
+        static O_cvlasso CvLasso(Cvlasso m, CancellationTokenSource cancel)
+        {
+            var token = Within(cancel, m.timeout_minutes);
+            var (x, y) = (Data(m.X, "X"), Data(m.Y, "Y").Column(0));
+            int n = x.RowCount, k = (int)Math.Max(2, m.kfolds);
+            var top = Enumerable.Range(0, x.ColumnCount).Max(j =>
+            {
+                var c = x.Column(j) - x.Column(j).Average();
+                double sd = m.standardize ? Math.Sqrt(c.DotProduct(c) / n) : 1;
+                return Math.Abs(c.DotProduct(y - y.Average())) / n / (sd > 0 ? sd : 1);
+            });
+            var cv = CrossValidate(x, y, k, Path(top, 1e-3, m.points_on_path), (a, b, l) => ElasticNet(a, b, l, 1, m.standardize), token);
+            var o = new O_cvlasso { method = $"{k}-fold cross-validated lasso", alpha = 1, y_labels = m.y_labels, x_labels = Labels(true, m.x_labels), lambda_path = cv.used, cancelled_or_timedout = token.IsCancellationRequested };
+            int best = Best(o, x, cv);
+            if (best >= 0) o.lambda = cv.used[best];
+            return o;
+        }
+
+        /// <summary>A link: eta from mu, mu from eta, and d mu / d eta.</summary>
+        static readonly Dictionary<Link, (Func<double, double> eta, Func<double, double> mu, Func<double, double> slope)> Links =
+            new Dictionary<Link, (Func<double, double>, Func<double, double>, Func<double, double>)>
+            {
+                [Link.identity] = (u => u, e => e, e => 1),
+                [Link.log] = (Math.Log, Math.Exp, Math.Exp),
+                [Link.logit] = (u => Math.Log(u / (1 - u)), e => 1 / (1 + Math.Exp(-e)), e => Math.Exp(-e) / Math.Pow(1 + Math.Exp(-e), 2)),
+                [Link.probit] = (u => Normal.InvCDF(0, 1, u), e => Normal.CDF(0, 1, e), e => Normal.PDF(0, 1, e)),
+                [Link.c_log_log] = (u => Math.Log(-Math.Log(1 - u)), e => 1 - Math.Exp(-Math.Exp(e)), e => Math.Exp(e - Math.Exp(e))),
+                [Link.log_log] = (u => -Math.Log(-Math.Log(u)), e => Math.Exp(-Math.Exp(-e)), e => Math.Exp(-e - Math.Exp(-e))),
+                [Link.reciprocal] = (u => 1 / u, e => 1 / e, e => -1 / (e * e)),
+                [Link.inv_mu_sq] = (u => 1 / (u * u), e => 1 / Math.Sqrt(e), e => -0.5 * Math.Pow(e, -1.5)),
+            };
+
+        /// <summary>A family: its canonical link, variance function and unit deviance.</summary>
+        static readonly Dictionary<Family, (Link canonical, Func<double, double> variance, Func<double, double, double> deviance)> Families =
+            new Dictionary<Family, (Link, Func<double, double>, Func<double, double, double>)>
+            {
+                [Family.gaussian] = (Link.identity, u => 1, (y, u) => (y - u) * (y - u)),
+                [Family.binomial] = (Link.logit, u => u * (1 - u), (y, u) => 2 * (XLogY(y, y / u) + XLogY(1 - y, (1 - y) / (1 - u)))),
+                [Family.poisson] = (Link.log, u => u, (y, u) => 2 * (XLogY(y, y / u) - (y - u))),
+                [Family.gamma] = (Link.reciprocal, u => u * u, (y, u) => 2 * (-Math.Log(y / u) + (y - u) / u)),
+                [Family.inverse_gaussian] = (Link.inv_mu_sq, u => u * u * u, (y, u) => (y - u) * (y - u) / (y * u * u)),
+            };
+
+        static double XLogY(double x, double y) => x == 0 ? 0 : x * Math.Log(y);
+
+        /// <summary>A generalized linear model by iteratively reweighted least squares (Fisher scoring).</summary>
+        static O_glm Glm(Glm m)
+        {
+            var x = m.add_intercept ? WithIntercept(Data(m.X, "X")) : Data(m.X, "X");
+            var y = Data(m.Y, "Y").Column(0);
+            var (canonical, variance, deviance) = Families[m.family];
+            var link = Links[m.link == Link.canonical ? canonical : m.link];
+            int n = x.RowCount, k = x.ColumnCount, it = 0;
+            if (n <= k) throw new InputException($"too few rows: {n} rows for {k} coefficients");
+            if (m.family == Family.binomial && y.Any(v => v < 0 || v > 1)) throw new InputException("binomial Y must lie in [0, 1]");
+            if ((m.family == Family.poisson && y.Any(v => v < 0)) || ((m.family == Family.gamma || m.family == Family.inverse_gaussian) && y.Any(v => v <= 0)))
+                throw new InputException($"Y out of the range of the {m.family} family");
+            var mu = y.Map(v => m.family == Family.binomial ? (v + 0.5) / 2 : (v + y.Average()) / 2);
+            var eta = mu.Map(link.eta);
+            V beta = null;
+            double dev = double.MaxValue;
+            bool converged = false;
+            M inv = null;
+            while (!converged && it++ < 100)
+            {
+                var slope = eta.Map(link.slope);
+                var w = V.Build.Dense(n, i => slope[i] * slope[i] / variance(mu[i]));
+                var z = eta + (y - mu).PointwiseDivide(slope);
+                var xs = Scale(x, w);
+                inv = xs.TransposeThisAndMultiply(xs).Inverse();
+                beta = inv * x.TransposeThisAndMultiply(w.PointwiseMultiply(z));
+                eta = x * beta;
+                mu = eta.Map(link.mu);
+                double next = Enumerable.Range(0, n).Sum(i => deviance(y[i], mu[i]));
+                converged = Math.Abs(next - dev) < 1e-8 * (Math.Abs(next) + 0.1);
+                dev = next;
+            }
+            double phi = m.family == Family.binomial || m.family == Family.poisson ? 1
+                : Enumerable.Range(0, n).Sum(i => Math.Pow(y[i] - mu[i], 2) / variance(mu[i])) / (n - k);
+            var se = V.Build.Dense(k, j => Math.Sqrt(phi * inv[j, j]));
+            var zs = beta.PointwiseDivide(se);
+            return new O_glm
+            {
+                method = $"IRLS, {m.family} family, {(m.link == Link.canonical ? canonical : m.link)} link",
+                tbl = Bond(M.Build.DenseOfColumnVectors(beta, se, zs, zs.Map(v => 2 * Normal.CDF(0, 1, -Math.Abs(v))))),
+                resid_dev = dev,
+                resid_null = y.Sum(v => deviance(v, y.Average())),
+                fisher_it = (ushort)it,
+                convergence = converged,
+                y_labels = m.y_labels,
+                x_labels = Labels(m.add_intercept, m.x_labels),
+            };
+        }
+
+        /// <summary>Partial least squares by NIPALS on centred X and Y.</summary>
+        static O_plsr Plsr(Plsr m)
+        {
+            var (x, y) = (Data(m.X, "X"), Data(m.Y, "Y"));
+            int n = x.RowCount, c = (int)m.ComponentCount;
+            if (c < 1 || c > Math.Min(x.ColumnCount, n - 1) || y.RowCount != n) throw new InputException($"components must be from 1 to {Math.Min(x.ColumnCount, n - 1)}");
+            var (xm, ym) = (x.ColumnSums() / n, y.ColumnSums() / n);
+            var e = x - M.Build.Dense(n, x.ColumnCount, (r, j) => xm[j]);
+            var f = y - M.Build.Dense(n, y.ColumnCount, (r, j) => ym[j]);
+            double ssx = e.FrobeniusNorm() * e.FrobeniusNorm(), ssy = f.FrobeniusNorm() * f.FrobeniusNorm();
+            var (W, P, Q, T, U) = (new List<V>(), new List<V>(), new List<V>(), new List<V>(), new List<V>());
+            for (int a = 0; a < c; a++)
+            {
+                var u = f.Column(Enumerable.Range(0, f.ColumnCount).OrderByDescending(j => f.Column(j).L2Norm()).First());
+                V w = null, t = null, q = null;
+                for (int it = 0; it < 500; it++)
+                {
+                    w = e.TransposeThisAndMultiply(u).Normalize(2);
+                    var next = e * w;
+                    q = f.TransposeThisAndMultiply(next) / next.DotProduct(next);
+                    u = f * q / q.DotProduct(q);
+                    bool done = t != null && (next - t).L2Norm() < 1e-12 * next.L2Norm();
+                    t = next;
+                    if (done) break;
+                }
+                var p = e.TransposeThisAndMultiply(t) / t.DotProduct(t);
+                e -= t.OuterProduct(p);
+                f -= t.OuterProduct(q);
+                W.Add(w); P.Add(p); Q.Add(q); T.Add(t); U.Add(u);
+            }
+            var (Wm, Pm, Qm, Tm) = (M.Build.DenseOfColumnVectors(W), M.Build.DenseOfColumnVectors(P), M.Build.DenseOfColumnVectors(Q), M.Build.DenseOfColumnVectors(T));
+            var beta = Wm * Pm.TransposeThisAndMultiply(Wm).Inverse() * Qm.Transpose();
+            var tvar = T.Select(t => t.DotProduct(t) / (n - 1)).ToArray();
+            return new O_plsr
+            {
+                method = $"NIPALS, {c} components",
+                x_loadings = Bond(Pm), y_loadings = Bond(Qm), x_scores = Bond(Tm), y_scores = Bond(M.Build.DenseOfColumnVectors(U)), weights = Bond(Wm),
+                beta = Bond(beta.InsertRow(0, ym - beta.TransposeThisAndMultiply(xm))),
+                pct_var = Bond(M.Build.Dense(2, c, (r, a) => T[a].DotProduct(T[a]) * (r == 0 ? P[a].DotProduct(P[a]) / ssx : Q[a].DotProduct(Q[a]) / ssy))),
+                t2 = Bond(M.Build.Dense(n, 1, (r, j) => Enumerable.Range(0, c).Sum(a => T[a][r] * T[a][r] / tvar[a]))),
+                x_residuals = Bond(e), y_residuals = Bond(f),
+                x_labels = m.x_labels, y_labels = m.y_labels,
+            };
         }
 
         // ---- tests ----
