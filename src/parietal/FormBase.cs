@@ -206,6 +206,15 @@ namespace parietal
             return H_Parsing.SelectionToMatrix_string(ref selection, ref indices);
         }
 
+        /// <summary>A count of components for the columns of a role: from 1 to as many as there are columns.</summary>
+        protected uint Components(Func<double> option, int role = 0)
+        {
+            double count = option();
+            if (count < 1 || count > Labels(role).Count)
+                throw new InputError($"Choose from 1 to {Labels(role).Count} components, no more than the columns chosen.");
+            return (uint)count;
+        }
+
         protected pn.Matrix<double> Matrix(int role, int count = 0, int least = 1) => H_Numeric.dblArr2dToBondMtx(Columns(role, count, least));
 
         /// <summary>One chosen column of a role as a list.</summary>
@@ -238,6 +247,21 @@ namespace parietal
             }
             return table;
         }
+
+        /// <summary>A matrix under a header row (one label per column), with row labels in front when given.</summary>
+        protected static object[,] Headed(pn.Matrix<double> m, IList<string> header, IList<string> rows = null)
+        {
+            var values = rows == null ? H_Numeric.bond_matrix_to_array2d(m) : H_Numeric.bond_matrix_to_array2d_xlabels(m, rows.ToList());
+            int shift = rows == null ? 0 : 1;
+            var block = new object[values.GetLength(0) + 1, values.GetLength(1)];
+            for (int j = shift; j < values.GetLength(1); j++) block[0, j] = j - shift < header.Count ? header[j - shift] : null;
+            for (int i = 0; i < values.GetLength(0); i++)
+                for (int j = 0; j < values.GetLength(1); j++) block[i + 1, j] = values[i, j];
+            return block;
+        }
+
+        /// <summary>Names for the columns of a result: name1, name2 ...</summary>
+        protected static List<string> Names(string name, ulong count) => Enumerable.Range(1, (int)count).Select(i => name + i).ToList();
 
         /// <summary>Label and value rows from label, value, label, value ...</summary>
         protected static object[,] Pairs(params object[] items)

@@ -33,6 +33,12 @@ namespace Engine
                 [Kind.CVLASSO] = (b, c) => CvLasso(b.Deserialize<Cvlasso>(), c),
                 [Kind.GLM] = (b, c) => Glm(b.Deserialize<Glm>()),
                 [Kind.PLSR] = (b, c) => Plsr(b.Deserialize<Plsr>()),
+                [Kind.SVD] = (b, c) => SvdFit(b.Deserialize<Svd>()),
+                [Kind.QR] = (b, c) => QrFit(b.Deserialize<Qr>()),
+                [Kind.PCA] = (b, c) => PcaFit(b.Deserialize<Pca>()),
+                [Kind.NMF] = (b, c) => NmfFit(b.Deserialize<Nmf>()),
+                [Kind.FACTAN] = (b, c) => Factan(b.Deserialize<Factan>()),
+                [Kind.CCA] = (b, c) => Cca(b.Deserialize<Cca>()),
             };
 
         // ---- data in and out ----
@@ -371,6 +377,171 @@ namespace Engine
                 x_residuals = Bond(e), y_residuals = Bond(f),
                 x_labels = m.x_labels, y_labels = m.y_labels,
             };
+        }
+
+        // ---- decomposition ----
+
+        static M Centred(M x) => x - M.Build.Dense(x.RowCount, x.ColumnCount, (r, c) => x.Column(c).Average());
+
+        static O_svd SvdFit(Svd m)
+        {
+            var x = m.center ? Centred(Data(m.X, "X")) : Data(m.X, "X");
+            int c = (int)m.ComponentCount;
+            if (c < 1 || c > Math.Min(x.RowCount, x.ColumnCount)) throw new InputException($"components must be from 1 to {Math.Min(x.RowCount, x.ColumnCount)}");
+            var svd = x.Svd(true);
+            return new O_svd { method = $"singular value decomposition, {c} components ({m.method} asked for; one SVD algorithm here)", U = Bond(svd.U.SubMatrix(0, x.RowCount, 0, c)), S = svd.S.Take(c).ToList(), V = Bond(svd.VT.Transpose().SubMatrix(0, x.ColumnCount, 0, c)) };
+        }
+
+        static O_qr QrFit(Qr m)
+        {
+            var x = Data(m.X, "X");
+            if (x.RowCount < x.ColumnCount) throw new InputException("QR needs at least as many rows as columns");
+            var qr = x.QR(MathNet.Numerics.LinearAlgebra.Factorization.QRMethod.Thin);
+            return new O_qr { method = "thin QR by Householder reflections", Q = Bond(qr.Q), R = Bond(qr.R) };
+        }
+
+        static O_pca PcaFit(Pca m)
+        {
+            var x = m.center ? Centred(Data(m.X, "X")) : Data(m.X, "X");
+            int n = x.RowCount, c = (int)m.ComponentCount;
+            if (c < 1 || c > Math.Min(n, x.ColumnCount)) throw new InputException($"components must be from 1 to {Math.Min(n, x.ColumnCount)}");
+            var svd = x.Svd(true);
+            var coef = svd.VT.Transpose().SubMatrix(0, x.ColumnCount, 0, c);
+            var score = x * coef;
+            var s = svd.S.Take(c).ToArray();
+            double total = svd.S.Sum(v => v * v);
+            return new O_pca
+            {
+                method = $"principal components by SVD{(m.center ? " of centred data" : "")}",
+                coef = Bond(coef), score = Bond(score), singular_values = s.ToList(), proportion = s.Select(v => v * v / total).ToList(),
+                hotelling_tsq = Enumerable.Range(0, n).Select(r => Enumerable.Range(0, c).Sum(j => score[r, j] * score[r, j] / (s[j] * s[j] / (n - 1)))).ToList(),
+            };
+        }
+
+        /// <summary>X ~ W H with W, H nonnegative: multiplicative updates (LS, KL) or projected alternating least squares (ALS).</summary>
+        static O_nmf NmfFit(Nmf m)
+        {
+            var x = Data(m.X, "X");
+            int n = x.RowCount, p = x.ColumnCount, c = m.ComponentCount;
+            if (x.Exists(v => v < 0)) throw new InputException("NMF needs nonnegative data");
+            if (c < 1 || c > Math.Min(n, p)) throw new InputException($"components must be from 1 to {Math.Min(n, p)}");
+            var random = new Random(0);
+            var w = M.Build.Dense(n, c, (i, j) => random.NextDouble() + 0.1);
+            var h = M.Build.Dense(c, p, (i, j) => random.NextDouble() + 0.1);
+            for (int it = 0; it < Math.Max(1, m.max_iter); it++)
+            {
+                if (m.method == NmfMethod.ALS)
+                {
+                    h = w.TransposeThisAndMultiply(w).Solve(w.TransposeThisAndMultiply(x)).Map(v => Math.Max(v, 0));
+                    w = h.TransposeAndMultiply(h).Solve(h * x.Transpose()).Transpose().Map(v => Math.Max(v, 0));
+                }
+                else if (m.method == NmfMethod.LS)
+                {
+                    h = h.PointwiseMultiply(w.TransposeThisAndMultiply(x)).PointwiseDivide(w.TransposeThisAndMultiply(w) * h + 1e-12);
+                    w = w.PointwiseMultiply(x.TransposeAndMultiply(h)).PointwiseDivide(w * h.TransposeAndMultiply(h) + 1e-12);
+                }
+                else
+                {
+                    var ratio = x.PointwiseDivide(w * h + 1e-12);
+                    h = h.PointwiseMultiply(w.TransposeThisAndMultiply(ratio)).PointwiseDivide(M.Build.Dense(c, p, (i, j) => w.Column(i).Sum() + 1e-12));
+                    ratio = x.PointwiseDivide(w * h + 1e-12);
+                    w = w.PointwiseMultiply(ratio.TransposeAndMultiply(h)).PointwiseDivide(M.Build.Dense(n, c, (i, j) => h.Row(j).Sum() + 1e-12));
+                }
+            }
+            var d = x - w * h;
+            return new O_nmf { method = $"NMF, {m.method} updates, {Math.Max(1, m.max_iter)} iterations", W = Bond(w), H = Bond(h), rmse = Math.Sqrt(d.PointwisePower(2).Enumerate().Sum() / (n * p)) };
+        }
+
+        /// <summary>Kaiser's varimax rotation: the rotated loadings and the rotation.</summary>
+        static (M, M) Varimax(M lam)
+        {
+            int p = lam.RowCount, k = lam.ColumnCount;
+            var t = M.Build.DenseIdentity(k);
+            double d = 0;
+            for (int it = 0; it < 500; it++)
+            {
+                var l = lam * t;
+                var b = lam.TransposeThisAndMultiply(l.PointwisePower(3) - l * M.Build.DiagonalOfDiagonalVector(l.PointwisePower(2).ColumnSums() / p));
+                var svd = b.Svd(true);
+                t = svd.U * svd.VT;
+                double next = svd.S.Sum();
+                if (next < d * (1 + 1e-10)) break;
+                d = next;
+            }
+            return (lam * t, t);
+        }
+
+        /// <summary>Principal-axis factoring of the correlation matrix, varimax when asked; regression or Bartlett (wls) scores.</summary>
+        static O_factan Factan(Factan m)
+        {
+            var x = Data(m.M, "data");
+            int n = x.RowCount, p = x.ColumnCount, k = (int)m.k;
+            if (k < 1 || k >= p || n <= p) throw new InputException($"factors must be from 1 to {p - 1}, with more rows than columns");
+            var sd = V.Build.Dense(p, j => Math.Sqrt(Centred(x).Column(j).DotProduct(Centred(x).Column(j)) / (n - 1)));
+            var z = Centred(x) * M.Build.DiagonalOfDiagonalVector(1 / sd);
+            var r = z.TransposeThisAndMultiply(z) / (n - 1);
+            var h = V.Build.Dense(p, j => 1 - 1 / r.Inverse()[j, j]);
+            M lam = null;
+            for (int it = 0; it < 1000; it++)
+            {
+                var reduced = r.Clone();
+                reduced.SetDiagonal(h);
+                var evd = reduced.Evd(MathNet.Numerics.LinearAlgebra.Symmetricity.Symmetric);
+                var top = Enumerable.Range(0, p).OrderByDescending(j => evd.EigenValues[j].Real).Take(k).ToList();
+                lam = M.Build.DenseOfColumnVectors(top.Select(j => evd.EigenVectors.Column(j) * Math.Sqrt(Math.Max(evd.EigenValues[j].Real, 0))));
+                var next = lam.PointwisePower(2).RowSums();
+                if ((next - h).AbsoluteMaximum() < 1e-9) break;
+                h = next;
+            }
+            var result = new O_factan { method = $"principal-axis factoring, {k} factors" };
+            var rot = M.Build.DenseIdentity(k);
+            if (m.rotation == RotationType.varimax) (lam, rot) = Varimax(lam);
+            else if (m.rotation != RotationType.none) result.warnings.Add($"rotation {m.rotation} is not in the engine stand-in: loadings unrotated");
+            var psi = V.Build.Dense(p, j => Math.Max(1 - lam.Row(j).DotProduct(lam.Row(j)), 1e-6));
+            var sigma = lam.TransposeAndMultiply(lam) + M.Build.DiagonalOfDiagonalVector(psi);
+            double fit = Math.Log(sigma.Determinant()) - Math.Log(r.Determinant()) + (r * sigma.Inverse()).Trace() - p;
+            double chi = (n - 1 - (2 * p + 5) / 6.0 - 2 * k / 3.0) * fit;
+            int df = ((p - k) * (p - k) - (p + k)) / 2;
+            var ipsi = M.Build.DiagonalOfDiagonalVector(1 / psi);
+            result.Lam = Bond(lam);
+            result.T = Bond(rot);
+            result.psi = psi.ToList();
+            result.F = Bond(m.scores == ScoresType.regression ? z * r.Inverse() * lam : z * ipsi * lam * (lam.TransposeThisAndMultiply(ipsi * lam)).Inverse());
+            result.loglik = -(n - 1) / 2.0 * fit;
+            result.df = (uint)Math.Max(df, 0);
+            result.statistic = new Pair<string, double> { first = "chi2", second = chi };
+            result.p = df > 0 ? 1 - ChiSquared.CDF(df, chi) : double.NaN;
+            return result;
+        }
+
+        /// <summary>Canonical correlations by QR and SVD, with Wilks' lambda tests (chi-square and Rao's F).</summary>
+        static O_cca Cca(Cca m)
+        {
+            var (x, y) = (Centred(Data(m.X, "X")), Centred(Data(m.Y, "Y")));
+            int n = x.RowCount, p = x.ColumnCount, q = y.ColumnCount, d = Math.Min(p, q);
+            if (y.RowCount != n || n <= p + q) throw new InputException("too few rows for the columns chosen");
+            var (qx, qy) = (x.QR(MathNet.Numerics.LinearAlgebra.Factorization.QRMethod.Thin), y.QR(MathNet.Numerics.LinearAlgebra.Factorization.QRMethod.Thin));
+            var svd = qx.Q.TransposeThisAndMultiply(qy.Q).Svd(true);
+            var r = svd.S.Take(d).Select(v => Math.Min(v, 1)).ToList();
+            var a = qx.R.Inverse() * svd.U.SubMatrix(0, p, 0, d) * Math.Sqrt(n - 1);
+            var b = qy.R.Inverse() * svd.VT.Transpose().SubMatrix(0, q, 0, d) * Math.Sqrt(n - 1);
+            var o = new O_cca { method = "canonical correlation by QR and SVD", A = Bond(a), B = Bond(b), U = Bond(x * a), V = Bond(y * b), r = r, x_labels = m.x_labels, y_labels = m.y_labels };
+            double w = n - 1.5 - (p + q) / 2.0;
+            for (int k = 0; k < d; k++)
+            {
+                double wilks = r.Skip(k).Aggregate(1.0, (acc, v) => acc * (1 - v * v));
+                int pk = p - k, qk = q - k;
+                double t = pk * pk + qk * qk > 5 ? Math.Sqrt((pk * pk * qk * qk - 4.0) / (pk * pk + qk * qk - 5)) : 1;
+                double df1 = pk * qk, df2 = w * t - df1 / 2 + 1, f = (1 - Math.Pow(wilks, 1 / t)) / Math.Pow(wilks, 1 / t) * df2 / df1;
+                o.wilks.Add(wilks);
+                o.chisq.Add(-w * Math.Log(wilks));
+                o.pchisq.Add(1 - ChiSquared.CDF(df1, -w * Math.Log(wilks)));
+                o.F.Add(f);
+                o.df1.Add((int)df1);
+                o.df2.Add((int)Math.Round(df2));
+                o.pF.Add(1 - FisherSnedecor.CDF(df1, df2, f));
+            }
+            return o;
         }
 
         // ---- tests ----
