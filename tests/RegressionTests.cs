@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Threading;
 using System.Windows.Forms;
 using parietal;
 using Xunit;
@@ -106,20 +105,9 @@ public class RegressionTests
             Rig.Choose(form, "listBox1", "buttonR2", "x");
             Assert.Equal(new[] { "Job submitted. Fetch it in Manage Jobs once it has completed." }, Rig.Click(form, "buttonCommit"));
 
-            var jobs = new FormSimManager();
-            jobs.Show();
-            var grid = Rig.Find<DataGridView>(jobs, "dataGridSimManager");
-            for (int i = 0; i < 50 && !grid.Rows.Cast<DataGridViewRow>().Any(r => r.Cells["Kind"].Value.Equals(kind) && r.Cells["Status"].Value.Equals("completed")); i++)
-            {
-                Thread.Sleep(100);
-                Rig.Click(jobs, "button1");
-            }
-            grid.Rows.Cast<DataGridViewRow>().Last(r => r.Cells["Kind"].Value.Equals(kind)).Selected = true;
-            Assert.Empty(Rig.Click(jobs, "button3"));
-            var sheet = Rig.ActiveSheet;
+            var sheet = Rig.Fetch(kind);
             Assert.Equal(topic, sheet.Get(1, 3));
             Assert.InRange(sheet.Number(5, 4), 2.9, 3.1);
-            jobs.Close();
         }
     }
 

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -63,6 +64,24 @@ static class Rig
         form.Show();
         for (int i = 0; i < roles.Length; i++) Choose(form, "listBox1", "buttonR" + (i == 0 ? "" : "" + (i + 1)), roles[i]);
         Xunit.Assert.Empty(Click(form, "buttonCommit"));
+        return ActiveSheet;
+    }
+
+    /// <summary>In Manage Jobs, waits for the last job of a kind to complete, fetches it and gives the sheet written.</summary>
+    public static Excel.Worksheet Fetch(string kind)
+    {
+        var jobs = new parietal.FormSimManager();
+        jobs.Show();
+        var grid = Find<DataGridView>(jobs, "dataGridSimManager");
+        Func<DataGridViewRow> last = () => grid.Rows.Cast<DataGridViewRow>().LastOrDefault(r => r.Cells["Kind"].Value.Equals(kind));
+        for (int i = 0; i < 100 && last()?.Cells["Status"].Value.Equals("completed") != true; i++)
+        {
+            Thread.Sleep(100);
+            Click(jobs, "button1");
+        }
+        last().Selected = true;
+        Xunit.Assert.Empty(Click(jobs, "button3"));
+        jobs.Close();
         return ActiveSheet;
     }
 

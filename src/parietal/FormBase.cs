@@ -235,7 +235,7 @@ namespace parietal
         protected void Block(List<double> column, string topic) => Block(H_Numeric.list_to_column_array(column), topic);
 
         /// <summary>A table under a header row, one row per label.</summary>
-        protected static object[,] Table(IList<string> labels, string[] header, params IList<double>[] columns)
+        protected static object[,] Table(IList<string> labels, string[] header, params System.Collections.IList[] columns)
         {
             int rows = columns.Max(c => c.Count);
             var table = new object[rows + 1, header.Length];
@@ -243,7 +243,7 @@ namespace parietal
             for (int i = 0; i < rows; i++)
             {
                 if (i < labels.Count) table[i + 1, 0] = labels[i];
-                for (int j = 0; j < columns.Length; j++) table[i + 1, header.Length - columns.Length + j] = i < columns[j].Count ? (object)columns[j][i] : null;
+                for (int j = 0; j < columns.Length; j++) table[i + 1, header.Length - columns.Length + j] = i < columns[j].Count ? columns[j][i] : null;
             }
             return table;
         }

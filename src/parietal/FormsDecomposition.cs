@@ -133,7 +133,7 @@ namespace parietal
             Block(Headed(o.A, Names("a", o.A.ColumnCount), o.x_labels), "A");
             Block(Headed(o.B, Names("b", o.B.ColumnCount), o.y_labels), "B");
             Block(Table(Names("", (ulong)o.r.Count), new[] { "", "r", "wilks", "chisq", "pchisq", "F", "df1", "df2", "pF" },
-                o.r, o.wilks, o.chisq, o.pchisq, o.F, o.df1.ConvertAll(v => (double)v), o.df2.ConvertAll(v => (double)v), o.pF), "tests");
+                o.r, o.wilks, o.chisq, o.pchisq, o.F, o.df1, o.df2, o.pF), "tests");
             Block(Headed(o.U, Names("u", o.U.ColumnCount)), "U");
             Block(Headed(o.V, Names("v", o.V.ColumnCount)), "V");
         }

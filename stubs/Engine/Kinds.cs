@@ -39,6 +39,13 @@ namespace Engine
                 [Kind.NMF] = (b, c) => NmfFit(b.Deserialize<Nmf>()),
                 [Kind.FACTAN] = (b, c) => Factan(b.Deserialize<Factan>()),
                 [Kind.CCA] = (b, c) => Cca(b.Deserialize<Cca>()),
+                [Kind.AR] = (b, c) => Ar(b.Deserialize<Ar>()),
+                [Kind.ACF] = (b, c) => Autocor(b.Deserialize<Autocor>(), Kind.ACF),
+                [Kind.PACF] = (b, c) => Autocor(b.Deserialize<Autocor>(), Kind.PACF),
+                [Kind.JOHANSENCOINT] = (b, c) => Johansen(b.Deserialize<JohansenTest>()),
+                [Kind.GARCH] = (b, c) => Garch(b.Deserialize<Garch>()),
+                [Kind.GARCHMCMC] = (b, c) => GarchMcmc(b.Deserialize<GarchMcmc>(), c),
+                [Kind.STOVOL] = (b, c) => Stovol(b.Deserialize<Stovol>(), c),
             };
 
         // ---- data in and out ----
@@ -542,6 +549,195 @@ namespace Engine
                 o.pF.Add(1 - FisherSnedecor.CDF(df1, df2, f));
             }
             return o;
+        }
+
+        // ---- econometrics ----
+
+        static V Series(List<double> values, string what = "series")
+        {
+            if (values.Count < 3) throw new InputException($"too few values in the {what}");
+            if (values.Any(double.IsNaN)) throw new InputException($"{what} holds NaN (a blank or text cell)");
+            return V.Build.DenseOfEnumerable(values);
+        }
+
+        /// <summary>Rows t = lags .. n-1 of [1, y(t-1) .. y(t-lags)].</summary>
+        static M Lags(V y, int lags) => M.Build.Dense(y.Count - lags, lags + 1, (r, c) => c == 0 ? 1 : y[r + lags - c]);
+
+        static O_ar Ar(Ar m)
+        {
+            var y = Series(Data(m.Y).Column(0).ToList());
+            int p = (int)Math.Max(1, m.lags);
+            if (y.Count <= 2 * p + 1) throw new InputException($"too few values for {p} lags");
+            var x = Lags(y, p);
+            var target = y.SubVector(p, y.Count - p);
+            var b = x.QR().Solve(target);
+            var e = target - x * b;
+            return new O_ar { method = $"AR({p}) by least squares", coeffs = Bond(b.ToColumnMatrix()), yh = Bond((x * b).ToColumnMatrix()), mse = e.DotProduct(e) / e.Count };
+        }
+
+        /// <summary>Sample autocorrelations, or partial ones by Durbin-Levinson, for lags 1 .. min(20, n - 1).</summary>
+        static O_autocor Autocor(Autocor m, Kind kind)
+        {
+            var y = Series(m.Values);
+            int n = y.Count, lags = Math.Min(20, n - 1);
+            var d = y - y.Average();
+            var r = Enumerable.Range(0, lags + 1).Select(k => Enumerable.Range(0, n - k).Sum(t => d[t] * d[t + k]) / d.DotProduct(d)).ToArray();
+            var cors = r.Skip(1).ToList();
+            if (kind == Kind.PACF)
+            {
+                var phi = new double[lags + 1];
+                for (int k = 1; k <= lags; k++)
+                {
+                    double pk = (r[k] - Enumerable.Range(1, k - 1).Sum(j => phi[j] * r[k - j])) / (1 - Enumerable.Range(1, k - 1).Sum(j => phi[j] * r[j]));
+                    var next = (double[])phi.Clone();
+                    for (int j = 1; j < k; j++) next[j] = phi[j] - pk * phi[k - j];
+                    next[k] = pk;
+                    phi = next;
+                    cors[k - 1] = pk;
+                }
+            }
+            double bound = 1.96 / Math.Sqrt(n);
+            return new O_autocor { method = kind == Kind.PACF ? "partial autocorrelation, Durbin-Levinson" : "sample autocorrelation", cors = cors, bounds = new Pair<double, double> { first = -bound, second = bound }, lags = Enumerable.Range(1, lags).Select(k => (uint)k).ToList() };
+        }
+
+        /// <summary>Residuals of the columns of z regressed on the columns of w (z itself when w has none).</summary>
+        static M Residuals(M z, M w) => w.ColumnCount == 0 ? z : z - w * w.QR().Solve(z);
+
+        /// <summary>Johansen's trace test on the reduced-rank regression of the VECM.</summary>
+        static O_johansen Johansen(JohansenTest m)
+        {
+            var y = Data(m.Y, "series");
+            int n = y.RowCount, k = y.ColumnCount, lags = (int)m.lags;
+            if (k < 2) throw new InputException("the Johansen test needs two or more series");
+            var dy = M.Build.Dense(n - 1, k, (r, c) => y[r + 1, c] - y[r, c]);
+            int t = n - 1 - lags;
+            if (t <= k * (lags + 1) + 2) throw new InputException("too few rows for the lags");
+            bool constant = m.model != JohansenModel.H;
+            var z2 = M.Build.Dense(t, k * lags + (constant ? 1 : 0), (r, c) => c == k * lags ? 1 : dy[r + lags - 1 - c / k, c % k]);
+            var r0 = Residuals(dy.SubMatrix(lags, t, 0, k), z2);
+            var r1 = Residuals(y.SubMatrix(lags, t, 0, k), z2);
+            M s00 = r0.TransposeThisAndMultiply(r0) / t, s01 = r0.TransposeThisAndMultiply(r1) / t, s11 = r1.TransposeThisAndMultiply(r1) / t;
+            var ev = (s11.Inverse() * s01.Transpose() * s00.Inverse() * s01).Evd();
+            var lambda = ev.EigenValues.Select(v => v.Real).OrderByDescending(v => v).ToList();
+            var o = new O_johansen
+            {
+                method = "Johansen trace test; p from a chi-square with (k - r)^2 degrees of freedom, a rough stand-in for the trace distribution",
+                specification = m.model.ToString(),
+                eigenvalues = lambda,
+                labels = m.labels,
+                X = m.Y,
+            };
+            for (int r = 0; r < k; r++)
+            {
+                double stat = -t * lambda.Skip(r).Sum(l => Math.Log(1 - l));
+                o.ranks.Add((ulong)r);
+                o.test_statistics.Add(stat);
+                o.p_values.Add(1 - ChiSquared.CDF((k - r) * (k - r), stat));
+                o.decisions.Add(o.p_values[r] < m.alpha);
+            }
+            return o;
+        }
+
+        /// <summary>GARCH(p, q) conditional variances of the residuals for omega, alpha 1..p, beta 1..q; null off the valid region.</summary>
+        static double[] Variances(V e, V theta, int p, int q)
+        {
+            if (theta[0] <= 0 || theta.Skip(1).Any(v => v < 0) || theta.Skip(1).Sum() >= 1) return null;
+            var s2 = new double[e.Count];
+            double start = e.DotProduct(e) / e.Count;
+            for (int t = 0; t < e.Count; t++)
+                s2[t] = theta[0] + Enumerable.Range(1, p).Sum(i => theta[i] * (t - i >= 0 ? e[t - i] * e[t - i] : start))
+                    + Enumerable.Range(1, q).Sum(j => theta[p + j] * (t - j >= 0 ? s2[t - j] : start));
+            return s2;
+        }
+
+        /// <summary>The Gaussian log-likelihood of a GARCH(p, q); minus infinity off the valid region.</summary>
+        static double LogLik(V e, V theta, int p, int q)
+        {
+            var s2 = Variances(e, theta, p, q);
+            return s2 == null ? double.NegativeInfinity : -0.5 * Enumerable.Range(0, e.Count).Sum(t => Math.Log(2 * Math.PI * s2[t]) + e[t] * e[t] / s2[t]);
+        }
+
+        static V GarchStart(V e, int p, int q) =>
+            V.Build.DenseOfEnumerable(new[] { 0.1 * e.DotProduct(e) / e.Count }.Concat(Enumerable.Repeat(0.1 / p, p)).Concat(Enumerable.Repeat(0.8 / q, q)));
+
+        static List<string> GarchTags(int p, int q) => new[] { "omega" }.Concat(Enumerable.Range(1, p).Select(i => "alpha" + i)).Concat(Enumerable.Range(1, q).Select(j => "beta" + j)).ToList();
+
+        /// <summary>GARCH by maximum likelihood (Nelder-Mead), standard errors from the numerical Hessian.</summary>
+        static O_garch Garch(Garch m)
+        {
+            var e = Series(m.Residuals, "residuals");
+            int p = (int)Math.Max(1, m.ArchOrder), q = (int)Math.Max(1, m.GarchOrder);
+            if (e.Count < 10 * (p + q + 1)) throw new InputException("too few residuals for the orders asked");
+            var fit = new MathNet.Numerics.Optimization.NelderMeadSimplex(m.xtol > 0 ? m.xtol * 1e-3 : 1e-7, 20000)
+                .FindMinimum(MathNet.Numerics.Optimization.ObjectiveFunction.Value(th => { var l = LogLik(e, th, p, q); return double.IsInfinity(l) ? 1e300 : -l; }), GarchStart(e, p, q));
+            var theta = fit.MinimizingPoint;
+            int k = theta.Count;
+            var hessian = M.Build.Dense(k, k, (i, j) =>
+            {
+                double hi = 1e-4 * Math.Max(Math.Abs(theta[i]), 1e-3), hj = 1e-4 * Math.Max(Math.Abs(theta[j]), 1e-3);
+                Func<double, double, double> f = (a, b) => { var th = theta.Clone(); th[i] += a; th[j] += b; return -LogLik(e, th, p, q); };
+                return (f(hi, hj) - f(hi, -hj) - f(-hi, hj) + f(-hi, -hj)) / (4 * hi * hj);
+            });
+            var se = hessian.Inverse().Diagonal().PointwiseAbs().PointwiseSqrt();
+            var z = theta.PointwiseDivide(se);
+            return new O_garch
+            {
+                method = $"GARCH({p},{q}) by Gaussian maximum likelihood, Nelder-Mead ({m.method_opt} asked for)",
+                coeff = theta.ToList(), serr = se.ToList(), tstat = z.ToList(), pval = z.Select(v => 2 * Normal.CDF(0, 1, -Math.Abs(v))).ToList(),
+                vol = Variances(e, theta, p, q).Select(Math.Sqrt).ToList(), coeff_tag = GarchTags(p, q),
+            };
+        }
+
+        /// <summary>GARCH(1,1) or (2,1) by random-walk Metropolis under a flat prior on the valid region.</summary>
+        static O_garchmcmc GarchMcmc(GarchMcmc m, CancellationTokenSource cancel)
+        {
+            var token = Within(cancel, m.timeout_minutes);
+            var e = Series(m.Residuals, "residuals");
+            int p = m.spec == GarchMcmcSpec.p2q1 ? 2 : 1, draws = (int)Math.Max(1, m.draws);
+            var random = new Random(1);
+            var theta = GarchStart(e, p, 1);
+            var step = theta * 0.1;
+            double ll = LogLik(e, theta, p, 1);
+            var kept = new List<V>();
+            for (int i = 0; i < m.burnin + draws && !token.IsCancellationRequested; i++)
+            {
+                var next = theta + V.Build.Dense(theta.Count, j => step[j] * Normal.Sample(random, 0, 1));
+                double lln = LogLik(e, next, p, 1);
+                if (Math.Log(random.NextDouble()) < lln - ll) (theta, ll) = (next, lln);
+                if (i >= m.burnin) kept.Add(theta);
+            }
+            var o = new O_garchmcmc { method = $"GARCH({p},1) by random-walk Metropolis, {kept.Count} draws after {m.burnin} burn-in", spec = m.spec, coeff_tag = GarchTags(p, 1), cancelled_or_timedout = token.IsCancellationRequested };
+            if (kept.Count == 0) return o;
+            var mean = kept.Aggregate((a, b) => a + b) / kept.Count;
+            o.coeff = mean.ToList();
+            o.serr = Enumerable.Range(0, mean.Count).Select(j => Math.Sqrt(kept.Sum(v => Math.Pow(v[j] - mean[j], 2)) / kept.Count)).ToList();
+            o.vol = Variances(e, mean, p, 1)?.Select(Math.Sqrt).ToList() ?? new List<double>();
+            return o;
+        }
+
+        /// <summary>A stochastic-volatility estimate with no sampling: an AR(1) fitted to the log squared residuals.</summary>
+        static O_stovol Stovol(Stovol m, CancellationTokenSource cancel)
+        {
+            var token = Within(cancel, m.timeout_minutes);
+            var e = Series(m.Residuals, "residuals");
+            var h = e.Map(v => Math.Log(v * v + 1e-8));
+            var x = Lags(h, 1);
+            var b = x.QR().Solve(h.SubVector(1, h.Count - 1));
+            var resid = h.SubVector(1, h.Count - 1) - x * b;
+            double s2 = resid.DotProduct(resid) / (resid.Count - 2);
+            var se = x.TransposeThisAndMultiply(x).Inverse().Diagonal().Map(v => Math.Sqrt(s2 * v));
+            double phi = b[1], mu = b[0] / (1 - phi);
+            var fitted = new[] { mu }.Concat(x * b);
+            return new O_stovol
+            {
+                method = $"AR(1) on log squared residuals ({m.spec}; a stand-in estimate, draws and burn-in not used)",
+                spec = m.spec,
+                coeff_tag = new List<string> { "mu", "phi", "sigma_eta" },
+                coeff = new List<double> { mu, phi, Math.Sqrt(s2) },
+                serr = new List<double> { se[0] / Math.Abs(1 - phi), se[1], Math.Sqrt(s2 / (2 * resid.Count)) },
+                vol = fitted.Select(v => Math.Exp(v / 2)).ToList(),
+                cancelled_or_timedout = token.IsCancellationRequested,
+            };
         }
 
         // ---- tests ----
