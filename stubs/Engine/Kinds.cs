@@ -21,6 +21,21 @@ namespace Engine
                 [Kind.DFLT] = (b, c) => new O_Stub { method = "ping" },
                 [Kind.OLS] = (b, c) => Lm(b.Deserialize<Lm>(), "ordinary least squares"),
                 [Kind.HTLEVENE] = (b, c) => Levene(b.Deserialize<Levene>()),
+                [Kind.HTTTEST] = (b, c) => TTest(b.Deserialize<Ttest>()),
+                [Kind.HTZTEST] = (b, c) => ZTest(b.Deserialize<Ztest>()),
+                [Kind.HTSIGNRANK] = (b, c) => SignRank(b.Deserialize<Signrank>()),
+                [Kind.HTSIGNTEST] = (b, c) => SignTest(b.Deserialize<Signtest>()),
+                [Kind.HTRANKSUM] = (b, c) => RankSum(b.Deserialize<Ranksum>()),
+                [Kind.HTVARTEST] = (b, c) => VarTest(b.Deserialize<Vartest>()),
+                [Kind.HTVARTEST2] = (b, c) => VarTest2(b.Deserialize<Vartest2>()),
+                [Kind.HTBARTTEST] = (b, c) => BarTest(b.Deserialize<Bartest>()),
+                [Kind.HTCHI2GOF] = (b, c) => Chi2Gof(b.Deserialize<Chi2gof>()),
+                [Kind.HTJBTEST] = (b, c) => JbTest(b.Deserialize<Jbtest>()),
+                [Kind.HTKSTEST] = (b, c) => KsTest(b.Deserialize<Kstest>()),
+                [Kind.HTKSTEST2] = (b, c) => KsTest2(b.Deserialize<Kstest2>()),
+                [Kind.HTANOVA1] = (b, c) => Anova1(b.Deserialize<Anova1>()),
+                [Kind.HTANOVA2] = (b, c) => Anova2(b.Deserialize<Anova2>()),
+                [Kind.HTFRDMAN] = (b, c) => Friedman(b.Deserialize<Friedman>()),
                 [Kind.CVRIDGE] = (b, c) => CvRidge(b.Deserialize<Cvridge>(), c),
                 [Kind.OLST] = (b, c) => Lm(b.Deserialize<Lm>(), "ordinary least squares"),
                 [Kind.LAD] = (b, c) => Lm(b.Deserialize<Lm>(), "least absolute deviations by IRLS", u => 1 / Math.Max(Math.Abs(u), 1e-6)),
@@ -741,6 +756,297 @@ namespace Engine
         }
 
         // ---- tests ----
+
+        /// <summary>A sample: the values given, blanks (NaN) left out.</summary>
+        static double[] Sample(IEnumerable<double> values, string what = "sample")
+        {
+            var x = values.Where(v => !double.IsNaN(v)).ToArray();
+            if (x.Length < 2) throw new InputException($"too few values in the {what}");
+            return x;
+        }
+
+        /// <summary>Each column of a matrix as a sample.</summary>
+        static List<double[]> Samples(pn.Matrix<double> m, int least = 2)
+        {
+            int n = (int)m.RowCount;
+            var columns = Enumerable.Range(0, (int)m.ColumnCount).Select(c => Sample(m.Values.Skip(c * n).Take(n), "column " + (c + 1))).ToList();
+            if (columns.Count < least) throw new InputException($"choose at least {least} columns");
+            return columns;
+        }
+
+        static double Var(IList<double> x) => x.Sum(v => Math.Pow(v - x.Average(), 2)) / (x.Count - 1);
+
+        /// <summary>Ranks from 1, ties sharing their mean rank.</summary>
+        static double[] Ranks(IList<double> x)
+        {
+            var order = Enumerable.Range(0, x.Count).OrderBy(i => x[i]).ToArray();
+            var ranks = new double[x.Count];
+            for (int i = 0; i < order.Length;)
+            {
+                int j = i;
+                while (j + 1 < order.Length && x[order[j + 1]] == x[order[i]]) j++;
+                for (int k = i; k <= j; k++) ranks[order[k]] = (i + j) / 2.0 + 1;
+                i = j + 1;
+            }
+            return ranks;
+        }
+
+        /// <summary>The sum of t^3 - t over groups of t tied values.</summary>
+        static double Ties(IEnumerable<double> x) => x.GroupBy(v => v).Sum(g => Math.Pow(g.Count(), 3) - g.Count());
+
+        /// <summary>The p-value of a statistic from its distribution function there, for the tail asked.</summary>
+        static double Tail(TailtypeLR tail, double cdf) => tail == TailtypeLR.right ? 1 - cdf : tail == TailtypeLR.left ? cdf : Math.Min(1, 2 * Math.Min(cdf, 1 - cdf));
+
+        /// <summary>A confidence interval from the estimate, its scale and the quantile function of the statistic.</summary>
+        static Pair<double, double> Interval(TailtypeLR tail, double alpha, double estimate, double scale, Func<double, double> quantile) => new Pair<double, double>
+        {
+            first = tail == TailtypeLR.left ? double.NegativeInfinity : estimate - scale * quantile(1 - (tail == TailtypeLR.both ? alpha / 2 : alpha)),
+            second = tail == TailtypeLR.right ? double.PositiveInfinity : estimate + scale * quantile(1 - (tail == TailtypeLR.both ? alpha / 2 : alpha)),
+        };
+
+        static Pair<string, double> Stat(string name, double value) => new Pair<string, double> { first = name, second = value };
+
+        /// <summary>The differences from the hypothesised location (one value) or from the paired column.</summary>
+        static double[] Differences(List<double> v, List<double> mY)
+        {
+            if (mY.Count != 1 && mY.Count != v.Count) throw new InputException("the paired column must have as many values");
+            var d = v.Select((x, i) => x - (mY.Count == 1 ? mY[0] : mY[i])).ToArray();
+            return Sample(d);
+        }
+
+        static O_testloc TTest(Ttest m)
+        {
+            var d = Differences(m.v, m.mY);
+            int n = d.Length;
+            double se = Math.Sqrt(Var(d) / n), t = d.Average() / se;
+            double p = Tail(m.t, StudentT.CDF(0, 1, n - 1, t));
+            return new O_testloc { method = m.mY.Count == 1 ? "one-sample t-test" : "paired t-test", statistic = Stat("tstat", t), statistic2 = Stat("df", n - 1), p = p, h = p < m.alpha,
+                ci = Interval(m.t, m.alpha, d.Average() + (m.mY.Count == 1 ? m.mY[0] : 0), se, q => StudentT.InvCDF(0, 1, n - 1, q)) };
+        }
+
+        static O_testloc ZTest(Ztest m)
+        {
+            var v = Sample(m.v);
+            if (m.sig <= 0) throw new InputException("sig must be positive");
+            double se = m.sig / Math.Sqrt(v.Length), z = (v.Average() - m.m) / se, p = Tail(m.t, Normal.CDF(0, 1, z));
+            return new O_testloc { method = "z-test", statistic = Stat("zval", z), statistic2 = Stat("sig", m.sig), p = p, h = p < m.alpha, ci = Interval(m.t, m.alpha, v.Average(), se, q => Normal.InvCDF(0, 1, q)) };
+        }
+
+        /// <summary>Wilcoxon's signed-rank test, normal approximation with ties corrected.</summary>
+        static O_testloc SignRank(Signrank m)
+        {
+            var d = Differences(m.v, m.mY).Where(x => x != 0).ToArray();
+            var ranks = Ranks(d.Select(Math.Abs).ToArray());
+            int n = d.Length;
+            double w = Enumerable.Range(0, n).Where(i => d[i] > 0).Sum(i => ranks[i]);
+            double z = (w - n * (n + 1) / 4.0) / Math.Sqrt(n * (n + 1) * (2 * n + 1) / 24.0 - Ties(d.Select(Math.Abs)) / 48);
+            double p = Tail(m.t, Normal.CDF(0, 1, z));
+            return new O_testloc { method = "Wilcoxon signed-rank test, normal approximation", statistic = Stat("signedrank", w), statistic2 = Stat("zval", z), p = p, h = p < m.alpha, ci = new Pair<double, double> { first = double.NaN, second = double.NaN } };
+        }
+
+        /// <summary>The sign test, exact binomial.</summary>
+        static O_testloc SignTest(Signtest m)
+        {
+            var d = Differences(m.v, m.mY).Where(x => x != 0).ToArray();
+            int n = d.Length, plus = d.Count(x => x > 0);
+            double below = Binomial.CDF(0.5, n, plus), above = 1 - Binomial.CDF(0.5, n, plus - 1);
+            double p = m.t == TailtypeLR.right ? above : m.t == TailtypeLR.left ? below : Math.Min(1, 2 * Math.Min(below, above));
+            return new O_testloc { method = "sign test, exact binomial", statistic = Stat("sign", plus), statistic2 = Stat("n", n), p = p, h = p < m.alpha, ci = new Pair<double, double> { first = double.NaN, second = double.NaN } };
+        }
+
+        /// <summary>Wilcoxon's rank-sum test, normal approximation with ties corrected.</summary>
+        static O_testloc RankSum(Ranksum m)
+        {
+            double[] x = Sample(m.X, "first sample"), y = Sample(m.Y, "second sample");
+            var all = x.Concat(y).ToArray();
+            double n1 = x.Length, n2 = y.Length, n = n1 + n2, w = Ranks(all).Take(x.Length).Sum();
+            double z = (w - n1 * (n + 1) / 2) / Math.Sqrt(n1 * n2 * (n + 1) / 12 - n1 * n2 * Ties(all) / (12 * n * (n - 1)));
+            double p = Tail(m.t, Normal.CDF(0, 1, z));
+            return new O_testloc { method = "Wilcoxon rank-sum test, normal approximation", statistic = Stat("ranksum", w), statistic2 = Stat("zval", z), p = p, h = p < m.alpha, ci = new Pair<double, double> { first = double.NaN, second = double.NaN } };
+        }
+
+        static O_testdisp VarTest(Vartest m)
+        {
+            var x = Sample(m.vec);
+            int df = x.Length - 1;
+            if (m.v <= 0) throw new InputException("the hypothesised variance must be positive");
+            double chi = df * Var(x) / m.v, p = Tail(m.t, ChiSquared.CDF(df, chi)), a = m.t == TailtypeLR.both ? m.alpha / 2 : m.alpha;
+            return new O_testdisp { method = "chi-square variance test", statistic = Stat("chisqstat", chi), p = p, h = p < m.alpha, ci = new Pair<double, double>
+            {
+                first = m.t == TailtypeLR.left ? 0 : df * Var(x) / ChiSquared.InvCDF(df, 1 - a),
+                second = m.t == TailtypeLR.right ? double.PositiveInfinity : df * Var(x) / ChiSquared.InvCDF(df, a),
+            } };
+        }
+
+        static O_testdisp VarTest2(Vartest2 m)
+        {
+            double[] x = Sample(m.v1, "first sample"), y = Sample(m.v2, "second sample");
+            int d1 = x.Length - 1, d2 = y.Length - 1;
+            double f = Var(x) / Var(y), p = Tail(m.t, FisherSnedecor.CDF(d1, d2, f)), a = m.t == TailtypeLR.both ? m.alpha / 2 : m.alpha;
+            return new O_testdisp { method = "F test of two variances", statistic = Stat("fstat", f), p = p, h = p < m.alpha, ci = new Pair<double, double>
+            {
+                first = m.t == TailtypeLR.left ? 0 : f / FisherSnedecor.InvCDF(d1, d2, 1 - a),
+                second = m.t == TailtypeLR.right ? double.PositiveInfinity : f / FisherSnedecor.InvCDF(d1, d2, a),
+            } };
+        }
+
+        /// <summary>Bartlett's test of equal variances over the columns.</summary>
+        static O_testdisp2 BarTest(Bartest m)
+        {
+            var g = Samples(m.X);
+            int k = g.Count, n = g.Sum(x => x.Length);
+            double pooled = g.Sum(x => (x.Length - 1) * Var(x)) / (n - k);
+            double t = ((n - k) * Math.Log(pooled) - g.Sum(x => (x.Length - 1) * Math.Log(Var(x)))) / (1 + (g.Sum(x => 1.0 / (x.Length - 1)) - 1.0 / (n - k)) / (3 * (k - 1)));
+            var result = new O_testdisp2 { method = "Bartlett's test", dim = (ulong)(k - 1), statistic = new Pair<string, List<double>> { first = "chisqstat", second = new List<double> { t } } };
+            result.probabilities.Add(1 - ChiSquared.CDF(k - 1, t));
+            if (result.probabilities[0] < m.alpha) result.warnings.Add("variances differ at the level asked");
+            return result;
+        }
+
+        /// <summary>Chi-square goodness of fit to a normal with the sample's mean and deviation; bins with fewer than emin expected are merged.</summary>
+        static O_chi2gof Chi2Gof(Chi2gof m)
+        {
+            var x = Sample(m.X);
+            int n = x.Length, bins = (int)Math.Max(3, m.nbins);
+            double mean = x.Average(), sd = Math.Sqrt(Var(x)), lo = x.Min(), width = (x.Max() - lo) / bins;
+            var edges = Enumerable.Range(0, bins + 1).Select(i => lo + i * width).ToList();
+            var observed = Enumerable.Range(0, bins).Select(i => (double)x.Count(v => v >= edges[i] && (v < edges[i + 1] || i == bins - 1))).ToList();
+            var expected = Enumerable.Range(0, bins).Select(i => n * (Normal.CDF(mean, sd, i == bins - 1 ? double.PositiveInfinity : edges[i + 1]) - Normal.CDF(mean, sd, i == 0 ? double.NegativeInfinity : edges[i]))).ToList();
+            for (int i; expected.Count > 1 && (i = expected.FindIndex(e => e < m.emin)) >= 0;)
+            {
+                int j = i == expected.Count - 1 ? i - 1 : i + 1, keep = Math.Min(i, j);
+                expected[keep] = expected[i] + expected[j];
+                observed[keep] = observed[i] + observed[j];
+                expected.RemoveAt(keep + 1);
+                observed.RemoveAt(keep + 1);
+                edges.RemoveAt(keep + 1);
+            }
+            int df = expected.Count - 3;
+            if (df < 1) throw new InputException("too few bins left once bins with fewer than emin expected are merged");
+            double chi = Enumerable.Range(0, expected.Count).Sum(i => Math.Pow(observed[i] - expected[i], 2) / expected[i]), p = 1 - ChiSquared.CDF(df, chi);
+            return new O_chi2gof { method = "chi-square goodness of fit to a normal distribution", statistic = Stat("chi2stat", chi), df = (ulong)df, p = p, h = p < m.alpha, edges = edges, expected = expected, observed = observed.Select(v => (ulong)v).ToList() };
+        }
+
+        static O_testdist JbTest(Jbtest m)
+        {
+            var x = Sample(m.v);
+            double mean = x.Average(), m2 = x.Average(v => Math.Pow(v - mean, 2));
+            double s = x.Average(v => Math.Pow(v - mean, 3)) / Math.Pow(m2, 1.5), k = x.Average(v => Math.Pow(v - mean, 4)) / (m2 * m2);
+            double jb = x.Length / 6.0 * (s * s + (k - 3) * (k - 3) / 4), p = 1 - ChiSquared.CDF(2, jb);
+            return new O_testdist { method = "Jarque-Bera test, asymptotic chi-square", statistic = Stat("jbstat", jb), p = p, h = p < m.alpha };
+        }
+
+        /// <summary>The Kolmogorov-Smirnov p-value of a distance d at effective size n (asymptotic), for the tail asked.</summary>
+        static double KsP(double d, double n, TailtypeSL tail)
+        {
+            if (tail != TailtypeSL.unequal) return Math.Exp(-2 * n * d * d);
+            double lambda = (Math.Sqrt(n) + 0.12 + 0.11 / Math.Sqrt(n)) * d;
+            return Math.Max(0, Math.Min(1, 2 * Enumerable.Range(1, 100).Sum(k => (k % 2 == 1 ? 1 : -1) * Math.Exp(-2 * k * k * lambda * lambda))));
+        }
+
+        /// <summary>The distance the tail asks for between two distribution functions, at the points given.</summary>
+        static double KsD(IEnumerable<double> points, Func<double, double> f1, Func<double, double> f1Before, Func<double, double> f2, TailtypeSL tail) =>
+            points.Max(v => tail == TailtypeSL.larger ? f1(v) - f2(v) : tail == TailtypeSL.smaller ? f2(v) - f1Before(v) : Math.Max(f1(v) - f2(v), f2(v) - f1Before(v)));
+
+        static O_testdist KsTest(Kstest m)
+        {
+            var x = Sample(m.v).OrderBy(v => v).ToArray();
+            int n = x.Length;
+            double d = KsD(x, v => x.Count(u => u <= v) / (double)n, v => x.Count(u => u < v) / (double)n, v => Normal.CDF(0, 1, v), m.t), p = KsP(d, n, m.t);
+            return new O_testdist { method = "Kolmogorov-Smirnov test against the standard normal, asymptotic p", statistic = Stat("ksstat", d), p = p, h = p < m.alpha };
+        }
+
+        static O_testdist KsTest2(Kstest2 m)
+        {
+            double[] x = Sample(m.v1, "first sample"), y = Sample(m.v2, "second sample");
+            Func<double[], Func<double, double>> ecdf = s => v => s.Count(u => u <= v) / (double)s.Length;
+            double d = KsD(x.Concat(y), ecdf(x), ecdf(x), ecdf(y), m.t), p = KsP(d, x.Length * y.Length / (double)(x.Length + y.Length), m.t);
+            return new O_testdist { method = "two-sample Kolmogorov-Smirnov test, asymptotic p", statistic = Stat("ks2stat", d), p = p, h = p < m.alpha };
+        }
+
+        /// <summary>An ANOVA table row: SS, df, MS, F (or chi-square) and p; NaN where a row has none.</summary>
+        static double[] Row(double ss, double df, double f = double.NaN, double p = double.NaN) => new[] { ss, df, df > 0 ? ss / df : double.NaN, f, p };
+
+        static pn.Matrix<double> Tbl(params double[][] rows) => Bond(M.Build.DenseOfRowArrays(rows));
+
+        /// <summary>One-way ANOVA over the columns (groups), classical or Kruskal-Wallis on ranks.</summary>
+        static O_onewayanova Anova1(Anova1 m)
+        {
+            var g = Samples(m.X);
+            int k = g.Count, n = g.Sum(x => x.Length);
+            var all = g.SelectMany(x => x).ToArray();
+            bool kw = m.method == AnovaMethod.kruskalwallis;
+            if (kw)
+            {
+                var ranks = Ranks(all);
+                g = g.Select((x, i) => ranks.Skip(g.Take(i).Sum(y => y.Length)).Take(x.Length).ToArray()).ToList();
+                all = ranks;
+            }
+            double grand = all.Average(), between = g.Sum(x => x.Length * Math.Pow(x.Average() - grand, 2)), total = all.Sum(v => Math.Pow(v - grand, 2)), within = total - between;
+            double stat = kw ? between / (total / (n - 1)) : between / (k - 1) / (within / (n - k));
+            double p = 1 - (kw ? ChiSquared.CDF(k - 1, stat) : FisherSnedecor.CDF(k - 1, n - k, stat));
+            return new O_onewayanova
+            {
+                method = kw ? "Kruskal-Wallis test on ranks" : "one-way ANOVA",
+                tbl = Tbl(Row(between, k - 1, stat, p), Row(within, n - k), Row(total, n - 1)),
+                means = new Pair<string, List<double>> { first = kw ? "mean ranks" : "means", second = g.Select(x => x.Average()).ToList() },
+                n = g.Select(x => (ulong)x.Length).ToList(), df = (ulong)(n - k), mse = within / (n - k), rmse = Math.Sqrt(within / (n - k)),
+                statistic = Stat(kw ? "chi2" : "F", stat),
+            };
+        }
+
+        /// <summary>The rows of a matrix in blocks of reps rows: cell (block, column) holds reps values.</summary>
+        static (M x, int blocks) Blocked(pn.Matrix<double> m, ulong reps)
+        {
+            var x = Data(m);
+            int r = (int)Math.Max(1, reps);
+            if (x.ColumnCount < 2 || x.RowCount % r != 0 || x.RowCount / r < 2) throw new InputException($"need two or more columns and a whole number (two or more) of blocks of {r} rows");
+            return (x, x.RowCount / r);
+        }
+
+        /// <summary>Two-way ANOVA: columns, rows (blocks of rep_size rows), interaction when rep_size > 1.</summary>
+        static O_twowayanova Anova2(Anova2 m)
+        {
+            var (x, a) = Blocked(m.X, m.rep_size);
+            int b = x.ColumnCount, r = (int)Math.Max(1, m.rep_size), n = x.RowCount * b;
+            double grand = x.Enumerate().Average();
+            Func<int, int, double> cell = (i, j) => Enumerable.Range(i * r, r).Average(t => x[t, j]);
+            double ssc = a * r * Enumerable.Range(0, b).Sum(j => Math.Pow(x.Column(j).Average() - grand, 2));
+            double ssr = b * r * Enumerable.Range(0, a).Sum(i => Math.Pow(Enumerable.Range(0, b).Average(j => cell(i, j)) - grand, 2));
+            double sst = x.Enumerate().Sum(v => Math.Pow(v - grand, 2));
+            double ssi = r > 1 ? r * Enumerable.Range(0, a).Sum(i => Enumerable.Range(0, b).Sum(j => cell(i, j) * cell(i, j))) - n * grand * grand - ssc - ssr : double.NaN;
+            double sse = sst - ssc - ssr - (r > 1 ? ssi : 0), dfe = r > 1 ? a * b * (r - 1) : (a - 1) * (b - 1), mse = sse / dfe;
+            Func<double, double, double[]> effect = (ss, df) => Row(ss, df, ss / df / mse, 1 - FisherSnedecor.CDF(df, dfe, ss / df / mse));
+            var columns = effect(ssc, b - 1);
+            return new O_twowayanova
+            {
+                method = r > 1 ? $"two-way ANOVA, {r} replicates per cell" : "two-way ANOVA, one value per cell",
+                tbl = Tbl(columns, effect(ssr, a - 1), r > 1 ? effect(ssi, (a - 1) * (b - 1)) : Row(double.NaN, 0), Row(sse, dfe), Row(sst, n - 1)),
+                sigmasq = mse, coln = (ulong)b, rown = (ulong)a, p = columns[4], df = (ulong)dfe,
+            };
+        }
+
+        /// <summary>Friedman's test of the columns, ranked within each block of rep_size rows.</summary>
+        static O_friedman Friedman(Friedman m)
+        {
+            var (x, a) = Blocked(m.X, m.rep_size);
+            int b = x.ColumnCount, r = (int)Math.Max(1, m.rep_size);
+            var ranks = M.Build.Dense(x.RowCount, b);
+            for (int i = 0; i < a; i++)
+            {
+                var block = Ranks(Enumerable.Range(i * r, r).SelectMany(t => x.Row(t).ToArray()).ToArray());
+                for (int t = 0; t < r * b; t++) ranks[i * r + t / b, t % b] = block[t];
+            }
+            double grand = ranks.Enumerate().Average(), ssc = a * r * Enumerable.Range(0, b).Sum(j => Math.Pow(ranks.Column(j).Average() - grand, 2));
+            double sst = ranks.Enumerate().Sum(v => Math.Pow(v - grand, 2)), sigma = sst / (x.RowCount * b - a);
+            double q = ssc / sigma, p = 1 - ChiSquared.CDF(b - 1, q);
+            return new O_friedman
+            {
+                method = "Friedman's test",
+                tbl = Tbl(Row(ssc, b - 1, q, p), Row(sst - ssc, x.RowCount * b - a - (b - 1)), Row(sst, x.RowCount * b - 1)),
+                n = (ulong)a, reps = (ulong)r, meanranks = Enumerable.Range(0, b).Select(j => ranks.Column(j).Average()).ToList(), sigma = Math.Sqrt(sigma),
+            };
+        }
 
         /// <summary>Levene's test on absolute deviations from the group means; NaN (blank) values are left out.</summary>
         static O_levene Levene(Levene m)
