@@ -22,7 +22,10 @@ static class Rig
     public static T Find<T>(Control form, string name) where T : Control => (T)form.Controls.Find(name, true)[0];
 
     /// <summary>Clicks a button as the user would, closing each message box it shows; gives their texts.</summary>
-    public static List<string> Click(Form form, string button)
+    public static List<string> Click(Form form, string button) => Messages(() => Find<Button>(form, button).PerformClick());
+
+    /// <summary>Runs an action, closing each message box it shows; gives their texts.</summary>
+    public static List<string> Messages(Action action)
     {
         var texts = new List<string>();
         var timer = new System.Windows.Forms.Timer { Interval = 50 };
@@ -35,7 +38,7 @@ static class Rig
             }
         };
         timer.Start();
-        Find<Button>(form, button).PerformClick();
+        action();
         timer.Stop();
         return texts;
     }

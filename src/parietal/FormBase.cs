@@ -43,7 +43,7 @@ namespace parietal
             for (int i = 0; i < roles.Length; i++)
             {
                 int top = 51 + i * (listHeight + 20), n = i;
-                if (roles.Length > 1) Controls.Add(new Label { Text = roles[i], AutoSize = true, Location = new Point(219, top - 16) });
+                if (roles.Length > 1) Controls.Add(new Label { Text = roles[i], AutoSize = true, Location = new Point(219, top - 19) });
                 chosen.Add(List("listBox" + (i + 2), 219, top, listHeight));
                 Button("buttonR" + (i == 0 ? "" : "" + (i + 1)), ">", 138, top, (s, e) => Move(listBox1, chosen[n]));
                 Button("buttonL" + (i == 0 ? "" : "" + (i + 1)), "<", 138, top + 29, (s, e) => Move(chosen[n], listBox1));
@@ -199,8 +199,10 @@ namespace parietal
             return H_Parsing.SelectionToMatrix(ref selection, ref indices);
         }
 
+        /// <summary>The chosen columns of a role as text (blanks as ""), with the same checks as Columns.</summary>
         protected string[,] Texts(int role)
         {
+            Columns(role);
             var labels = Labels(role);
             var indices = H_Parsing.SelectionIndex(ref selection, ref labels);
             return H_Parsing.SelectionToMatrix_string(ref selection, ref indices);

@@ -42,6 +42,10 @@ namespace Engine
             coeval.Bind($"tcp://{host}:11556");
             async.Bind($"tcp://{host}:11557");
             survey.Bind($"tcp://{host}:11558");
+            // Reads and writes one message first, so that the first ping is not slowed by compiling that code.
+            var warm = new Request { polyModel = new Bonded<PolyModel>(new PolyModel { child = new Bonded<Stub>(new Stub()) }) };
+            Unmarshal<Request>.From(new InputBuffer(Encode(warm).Data)).polyModel.Deserialize().child.Deserialize();
+            Encode(new Response { polyResult = new Bonded<PolyResult>(new PolyResult { child = new Bonded<O_Stub>(new O_Stub()) }) });
             loop = new Thread(Loop) { IsBackground = true };
             loop.Start();
         }
@@ -131,12 +135,15 @@ namespace Engine
             Send(socket, request.route.addr_dest, response);
         }
 
-        static void Send<T>(RouterSocket socket, string identity, T message)
+        static OutputBuffer Encode<T>(T message)
         {
             var output = new OutputBuffer(4096);
             Marshal.To(new CompactBinaryWriter<OutputBuffer>(output), message);
-            socket.SendMoreFrame(Encoding.ASCII.GetBytes(identity)).SendFrame(output.Data.ToArray());
+            return output;
         }
+
+        static void Send<T>(RouterSocket socket, string identity, T message) =>
+            socket.SendMoreFrame(Encoding.ASCII.GetBytes(identity)).SendFrame(Encode(message).Data.ToArray());
 
         public void Dispose()
         {

@@ -61,6 +61,14 @@ namespace Engine
                 [Kind.GARCH] = (b, c) => Garch(b.Deserialize<Garch>()),
                 [Kind.GARCHMCMC] = (b, c) => GarchMcmc(b.Deserialize<GarchMcmc>(), c),
                 [Kind.STOVOL] = (b, c) => Stovol(b.Deserialize<Stovol>(), c),
+                [Kind.STANDARDIZE] = (b, c) => Scale(b.Deserialize<Scaling>()),
+                [Kind.MINMAX] = (b, c) => Scale(b.Deserialize<Scaling>()),
+                [Kind.BOXCOX] = (b, c) => Scale(b.Deserialize<Scaling>()),
+                [Kind.YEOJOHNSON] = (b, c) => Scale(b.Deserialize<Scaling>()),
+                [Kind.LNRETS] = (b, c) => Scale(b.Deserialize<Scaling>()),
+                [Kind.IMPUTE] = (b, c) => Impute(b.Deserialize<Impute>()),
+                [Kind.SMOOTH] = (b, c) => Smooth(b.Deserialize<Smoothing>()),
+                [Kind.ENCODE_ONEHOT] = (b, c) => OneHot(b.Deserialize<EncodeOneHot>()),
             };
 
         // ---- data in and out ----
@@ -753,6 +761,173 @@ namespace Engine
                 vol = fitted.Select(v => Math.Exp(v / 2)).ToList(),
                 cancelled_or_timedout = token.IsCancellationRequested,
             };
+        }
+
+        // ---- preprocessing ----
+
+        static double BoxCox(double x, double l) => l == 0 ? Math.Log(x) : (Math.Pow(x, l) - 1) / l;
+
+        static double YeoJohnson(double x, double l) => x >= 0
+            ? (l == 0 ? Math.Log(x + 1) : (Math.Pow(x + 1, l) - 1) / l)
+            : (l == 2 ? -Math.Log(1 - x) : -(Math.Pow(1 - x, 2 - l) - 1) / (2 - l));
+
+        /// <summary>The profile log-likelihood of a power transform at lambda, given the log Jacobian per unit of lambda - 1.</summary>
+        static double PowerLogLik(V x, Func<double, double, double> transform, double l, double jacobian)
+        {
+            var y = x.Map(v => transform(v, l));
+            return -x.Count / 2.0 * Math.Log((y - y.Average()).DotProduct(y - y.Average()) / x.Count) + (l - 1) * jacobian;
+        }
+
+        static O_scaling Scale(Scaling m)
+        {
+            var x = Data(m.X);
+            var o = new O_scaling { labels = m.labels };
+            if (m.kind == Kind.STANDARDIZE)
+            {
+                o.method = "standardized: (x - mean) / standard deviation";
+                o.M = Bond(M.Build.DenseOfColumnVectors(x.EnumerateColumns().Select(c => (c - c.Average()) / Math.Sqrt((c - c.Average()).DotProduct(c - c.Average()) / (c.Count - 1)))));
+            }
+            else if (m.kind == Kind.MINMAX)
+            {
+                double lb = m.lb ?? 0, ub = m.ub ?? 1;
+                o.method = $"min-max scaled to [{lb}, {ub}]";
+                o.M = Bond(M.Build.DenseOfColumnVectors(x.EnumerateColumns().Select(c => lb + (c - c.Minimum()) * (ub - lb) / (c.Maximum() - c.Minimum()))));
+            }
+            else if (m.kind == Kind.LNRETS)
+            {
+                if (x.Exists(v => v <= 0) || x.RowCount < 2) throw new InputException("log returns need two or more positive values");
+                o.method = "log returns: ln(x(t) / x(t-1))";
+                o.M = Bond(M.Build.Dense(x.RowCount - 1, x.ColumnCount, (r, c) => Math.Log(x[r + 1, c] / x[r, c])));
+            }
+            else
+            {
+                bool boxcox = m.kind == Kind.BOXCOX;
+                if (boxcox && x.Exists(v => v <= 0)) throw new InputException("Box-Cox needs positive values");
+                if (m.lambdas.Count != 0 && m.lambdas.Count != x.ColumnCount) throw new InputException("give one lambda per column, or none to estimate them");
+                Func<double, double, double> transform = boxcox ? (Func<double, double, double>)BoxCox : YeoJohnson;
+                var columns = x.EnumerateColumns().ToList();
+                for (int j = 0; j < columns.Count; j++)
+                {
+                    var c = columns[j];
+                    double jacobian = c.Sum(v => boxcox ? Math.Log(v) : Math.Sign(v) * Math.Log(Math.Abs(v) + 1));
+                    double l = m.lambdas.Count > 0 ? m.lambdas[j] : new MathNet.Numerics.Optimization.GoldenSectionMinimizer(1e-10, 1000)
+                        .FindMinimum(MathNet.Numerics.Optimization.ObjectiveFunction.ScalarValue(v => -PowerLogLik(c, transform, v, jacobian)), -5, 5).MinimizingPoint;
+                    o.lambdas.Add(l);
+                    o.logliks.Add(PowerLogLik(c, transform, l, jacobian));
+                    columns[j] = c.Map(v => transform(v, l));
+                }
+                o.method = $"{(boxcox ? "Box-Cox" : "Yeo-Johnson")} transform, {(m.lambdas.Count > 0 ? "lambdas given" : "lambdas by maximum likelihood")}";
+                o.M = Bond(M.Build.DenseOfColumnVectors(columns));
+            }
+            return o;
+        }
+
+        static O_matrix Impute(Impute m)
+        {
+            if (m.X.RowCount == 0) throw new InputException("no data");
+            var x = M.Build.Dense((int)m.X.RowCount, (int)m.X.ColumnCount, m.X.Values.ToArray());
+            var means = V.Build.DenseOfEnumerable(x.EnumerateColumns().Select(c => c.Where(v => !double.IsNaN(v)).DefaultIfEmpty(double.NaN).Average()));
+            var o = new O_matrix { labels = m.labels, method = $"imputed by {m.meth_impute}" };
+            switch (m.meth_impute)
+            {
+                case MethodImpute.fill_value:
+                    if (m.fill_value == null) throw new InputException("give the fill_value");
+                    x.MapInplace(v => double.IsNaN(v) ? m.fill_value.Value : v);
+                    break;
+                case MethodImpute.fill_mean:
+                    x.MapIndexedInplace((r, c, v) => double.IsNaN(v) ? means[c] : v);
+                    break;
+                case MethodImpute.locf:
+                    for (int c = 0; c < x.ColumnCount; c++)
+                    {
+                        double last = x.Column(c).FirstOrDefault(v => !double.IsNaN(v));
+                        for (int r = 0; r < x.RowCount; r++) last = double.IsNaN(x[r, c]) ? (x[r, c] = last) : x[r, c];
+                    }
+                    break;
+                case MethodImpute.remove_rows:
+                    var keep = Enumerable.Range(0, x.RowCount).Where(r => !x.Row(r).Any(double.IsNaN)).ToList();
+                    if (keep.Count == 0) throw new InputException("every row has a missing value");
+                    x = Rows(x, keep);
+                    break;
+                default:
+                    var filled = x.Map(v => v);
+                    filled.MapIndexedInplace((r, c, v) => double.IsNaN(v) ? means[c] : v);
+                    for (int c = 0; c < x.ColumnCount; c++)
+                    {
+                        var complete = Enumerable.Range(0, x.RowCount).Where(r => !double.IsNaN(x[r, c])).ToList();
+                        if (complete.Count == x.RowCount || m.method_reg == MethodReg.NONE || x.ColumnCount < 2) { x.SetColumn(c, filled.Column(c)); continue; }
+                        var others = filled.RemoveColumn(c);
+                        var y = V.Build.DenseOfEnumerable(complete.Select(r => x[r, c]));
+                        var b = m.method_reg == MethodReg.LASSO ? ElasticNet(Rows(others, complete), y, m.lambda, m.alpha, true)
+                            : Ridge(Rows(others, complete), y, m.method_reg == MethodReg.RIDGE ? m.lambda : 0);
+                        var predicted = WithIntercept(others) * b;
+                        x.SetColumn(c, V.Build.Dense(x.RowCount, r => double.IsNaN(x[r, c]) ? predicted[r] : x[r, c]));
+                    }
+                    o.method += $", {m.method_reg} on the other columns";
+                    break;
+            }
+            if (x.Exists(double.IsNaN)) o.warnings.Add("some values could not be filled");
+            o.M = Bond(x);
+            return o;
+        }
+
+        /// <summary>A trend per column: Hodrick-Prescott, centred moving average or polynomial in time.</summary>
+        static O_hpfilter Smooth(Smoothing m)
+        {
+            var x = Data(m.X);
+            int n = x.RowCount;
+            M trend;
+            if (m.method == MethodSmooth.HP)
+            {
+                if (n < 3) throw new InputException("the HP filter needs three or more rows");
+                var d = M.Build.Dense(n - 2, n, (r, c) => c == r || c == r + 2 ? 1 : c == r + 1 ? -2 : 0);
+                trend = (M.Build.DenseIdentity(n) + d.TransposeThisAndMultiply(d) * m.hp_n).Solve(x);
+            }
+            else if (m.method == MethodSmooth.MOVAVG)
+            {
+                int h = (int)Math.Max(1, m.movavg_n) / 2;
+                trend = M.Build.Dense(n, x.ColumnCount, (r, c) => Enumerable.Range(Math.Max(0, r - h), Math.Min(n, r + h + 1) - Math.Max(0, r - h)).Average(t => x[t, c]));
+            }
+            else
+            {
+                if (m.poly_n >= n) throw new InputException("the polynomial degree must be below the number of rows");
+                var t = Enumerable.Range(0, n).Select(i => (double)i).ToArray();
+                trend = M.Build.DenseOfColumnVectors(x.EnumerateColumns().Select(c =>
+                {
+                    var p = MathNet.Numerics.Fit.Polynomial(t, c.ToArray(), (int)m.poly_n);
+                    return V.Build.Dense(n, i => p.Select((a, k) => a * Math.Pow(i, k)).Sum());
+                }));
+            }
+            return new O_hpfilter { method = m.method == MethodSmooth.HP ? $"Hodrick-Prescott filter, lambda {m.hp_n}" : m.method == MethodSmooth.MOVAVG ? $"centred moving average of {Math.Max(1, m.movavg_n)}" : $"polynomial trend of degree {m.poly_n}",
+                labels = m.labels, trend = Bond(trend), diff = Bond(x - trend) };
+        }
+
+        /// <summary>An indicator column per level of each text column (blanks are the missing identifier), then the numerical columns.</summary>
+        static O_encodeonehot OneHot(EncodeOneHot m)
+        {
+            var text = m.categorical_container.second;
+            int n = (int)text.RowCount;
+            var labels = new List<string>();
+            var columns = new List<V>();
+            for (int c = 0; c < (int)text.ColumnCount; c++)
+            {
+                var values = text.Values.Skip(c * n).Take(n).Select(v => v == "" ? m.missing_identifier : m.to_lower ? v.ToLowerInvariant() : v).ToList();
+                foreach (var level in values.Distinct().OrderBy(v => v, StringComparer.Ordinal))
+                {
+                    labels.Add(m.categorical_container.first[c] + "=" + level);
+                    columns.Add(V.Build.Dense(n, r => values[r] == level ? 1 : 0));
+                }
+            }
+            var numbers = m.numerical_container.second;
+            if (numbers.RowCount > 0)
+            {
+                if ((int)numbers.RowCount != n) throw new InputException("the numerical columns must have as many rows");
+                labels.AddRange(m.numerical_container.first);
+                columns.AddRange(Data(numbers, "numerical columns").EnumerateColumns());
+            }
+            if (columns.Count == 0) throw new InputException("no columns to encode");
+            if (columns.Count > m.max_cols) throw new InputException($"{columns.Count} columns would pass max_cols ({m.max_cols})");
+            return new O_encodeonehot { method = "one-hot encoding", num_rows = (ulong)n, dense_container = new Pair<List<string>, pn.Matrix<double>> { first = labels, second = Bond(M.Build.DenseOfColumnVectors(columns)) } };
         }
 
         // ---- tests ----

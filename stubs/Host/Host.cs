@@ -1,13 +1,16 @@
 // Stand-in for Excel as the add-in's host (Excel is not to be had here): opens the add-in, shows the
 // active sheet of the stand-in workbook in a grid whose selection is Application.Selection, loads a
-// CSV file into the first sheet, and enters =pn.lm(...) and other worksheet functions typed in a cell.
+// CSV file into the first sheet, enters =pn.lm(...) and other worksheet functions typed in a cell,
+// and shows the add-in's ribbon: a button per onAction button of its ribbon XML, grouped as there.
 using System;
 using System.Drawing;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using System.Xml.Linq;
 using ExcelDna.Integration;
+using ExcelDna.Integration.CustomUI;
 using Excel = Microsoft.Office.Interop.Excel;
 
 namespace Host
@@ -26,6 +29,8 @@ namespace Host
         {
             var addIn = new Parietal.MyAddIn();
             addIn.AutoOpen();
+            // A first ping compiles the add-in's message code; an answer later than the ping waits for is drained.
+            if (!H_Zmq.CheckIfEngineIsUp()) H_Zmq.ReceiveFromEngine(H_Zmq.ReceiveFrom.Coeval, 1000);
             var form = new HostForm();
             if (args.Length > 0) form.LoadCsv(args[0]);
             Application.Run(form);
@@ -35,8 +40,9 @@ namespace Host
         public HostForm()
         {
             Text = "Parietal host";
-            Size = new Size(1100, 700);
+            Size = new Size(1250, 780);
             ribbon.Controls.Add(sheets);
+            AddRibbon();
             Controls.Add(grid);
             Controls.Add(ribbon);
             sheets.SelectedIndexChanged += (s, e) => app.ActiveWorkbook.ActiveSheet = app.ActiveWorkbook.Worksheets[sheets.SelectedIndex];
@@ -45,6 +51,35 @@ namespace Host
             grid.CellEndEdit += (s, e) => Enter(e.RowIndex + 1, e.ColumnIndex + 1, grid[e.ColumnIndex, e.RowIndex].Value?.ToString() ?? "");
             new Timer { Interval = 300, Enabled = true }.Tick += (s, e) => Redraw();
             Redraw();
+        }
+
+        class RibbonControl : IRibbonControl
+        {
+            public RibbonControl(string id) { Id = id; }
+            public string Id { get; }
+        }
+
+        /// <summary>Calls the ribbon's callbacks by the names its XML gives, as Excel does.</summary>
+        void AddRibbon()
+        {
+            var type = typeof(Parietal).Assembly.GetTypes().First(t => typeof(ExcelRibbon).IsAssignableFrom(t));
+            var addIn = (ExcelRibbon)Activator.CreateInstance(type);
+            foreach (var group in XDocument.Parse(addIn.GetCustomUI("Microsoft.Excel.Workbook")).Descendants().Where(e => e.Name.LocalName == "group"))
+            {
+                var box = new GroupBox { Text = (string)group.Attribute("label") };
+                var row = new FlowLayoutPanel { AutoSize = true, Location = new Point(3, 16) };
+                foreach (var button in group.Descendants().Where(e => e.Name.LocalName == "button" && e.Attribute("onAction") != null))
+                {
+                    var control = new RibbonControl((string)button.Attribute("id"));
+                    var b = new Button { Name = control.Id, Text = (string)button.Attribute("label"), AutoSize = true, TextImageRelation = TextImageRelation.ImageBeforeText };
+                    if (button.Attribute("getImage") != null) b.Image = (Image)type.GetMethod((string)button.Attribute("getImage")).Invoke(addIn, new object[] { control });
+                    b.Click += (s, e) => type.GetMethod((string)button.Attribute("onAction")).Invoke(addIn, new object[] { control });
+                    row.Controls.Add(b);
+                }
+                box.Controls.Add(row);
+                box.Size = new Size(row.PreferredSize.Width + 8, row.PreferredSize.Height + 22);
+                ribbon.Controls.Add(box);
+            }
         }
 
         /// <summary>Numbers become numbers, other text stays text, as Excel reads a CSV file.</summary>
