@@ -104,7 +104,6 @@ namespace Microsoft.Office.Interop.Excel
             this.sheet = sheet; this.r1 = r1; this.c1 = c1; this.r2 = r2; this.c2 = c2; this.part = part;
         }
 
-        public Worksheet Worksheet => sheet;
         public int Row => r1;
         public int Column => c1;
         public int Count => part == 'r' ? r2 - r1 + 1 : part == 'k' ? c2 - c1 + 1 : (r2 - r1 + 1) * (c2 - c1 + 1);
@@ -197,7 +196,7 @@ namespace ExcelDna.Integration
 
     public sealed class ExcelMissing { public static readonly ExcelMissing Value = new ExcelMissing(); }
 
-    public enum ExcelError { ExcelErrorNull = 0, ExcelErrorDiv0 = 7, ExcelErrorValue = 15, ExcelErrorRef = 23, ExcelErrorName = 29, ExcelErrorNum = 36, ExcelErrorNA = 42 }
+    public enum ExcelError { ExcelErrorValue = 15, ExcelErrorName = 29, ExcelErrorNA = 42 }
 
     public static class ExcelDnaUtil
     {
@@ -315,7 +314,7 @@ namespace ExcelDna.Integration
         }
 
         /// <summary>A, B, ..., Z, AA, ... as 1, 2, ..., 26, 27, ...</summary>
-        public static int Column(string letters) => letters.ToUpperInvariant().Aggregate(0, (n, ch) => n * 26 + ch - 'A' + 1);
+        static int Column(string letters) => letters.ToUpperInvariant().Aggregate(0, (n, ch) => n * 26 + ch - 'A' + 1);
     }
 }
 

@@ -60,11 +60,7 @@ namespace ZeroMQ
                 : type == ZSocketType.DEALER ? new DealerSocket() : (NetMQSocket)new RouterSocket();
         }
 
-        public string IdentityString
-        {
-            get => Encoding.ASCII.GetString(socket.Options.Identity);
-            set => socket.Options.Identity = Encoding.ASCII.GetBytes(value);
-        }
+        public string IdentityString { set => socket.Options.Identity = Encoding.ASCII.GetBytes(value); }
 
         public void Connect(string endpoint) => socket.Connect(endpoint);
 
