@@ -132,8 +132,8 @@ namespace parietal
         {
             Controls.Add(new Label { Text = label, AutoSize = true, Location = new Point(12, optionsTop + 3) });
             control.Name = label;
-            control.Location = new Point(190, optionsTop);
-            control.Width = 149;
+            control.Location = new Point(215, optionsTop);
+            control.Width = 124;
             Controls.Add(control);
             optionsTop += 27;
             return control;
