@@ -160,7 +160,7 @@ namespace Engine
         static V Ridge(M x, V y, double alpha)
         {
             var means = x.ColumnSums() / x.RowCount;
-            var xc = x - M.Build.Dense(x.RowCount, x.ColumnCount, (r, c) => means[c]);
+            var xc = Centred(x);
             var b = (xc.TransposeThisAndMultiply(xc) + M.Build.DenseIdentity(x.ColumnCount) * alpha).Solve(xc.TransposeThisAndMultiply(y - y.Average()));
             return V.Build.DenseOfEnumerable(new[] { y.Average() - means.DotProduct(b) }.Concat(b));
         }
@@ -181,7 +181,7 @@ namespace Engine
         {
             int n = x.RowCount, p = x.ColumnCount;
             var means = x.ColumnSums() / n;
-            var xc = x - M.Build.Dense(n, p, (r, c) => means[c]);
+            var xc = Centred(x);
             var sd = V.Build.Dense(p, j => standardize ? Math.Sqrt(xc.Column(j).DotProduct(xc.Column(j)) / n) : 1).Map(v => v > 0 ? v : 1);
             xc = xc * M.Build.DiagonalOfDiagonalVector(1 / sd);
             var norms = V.Build.Dense(p, j => xc.Column(j).DotProduct(xc.Column(j)) / n);
@@ -261,7 +261,7 @@ namespace Engine
             var token = Within(cancel, m.timeout_minutes);
             var (x, y) = (Data(m.X, "X"), Data(m.Y, "Y").Column(0));
             int k = (int)Math.Max(2, m.kfolds);
-            var xc = x - M.Build.Dense(x.RowCount, x.ColumnCount, (r, c) => x.Column(c).Average());
+            var xc = Centred(x);
             var cv = CrossValidate(x, y, k, Path(xc.TransposeThisAndMultiply(xc).Trace(), 1e-4, m.points_on_path), Ridge, token);
             var o = new O_cvridge { method = $"{k}-fold cross-validated ridge", y_labels = m.y_labels, x_labels = Labels(true, m.x_labels), alpha_path = cv.used, cancelled_or_timedout = token.IsCancellationRequested };
             int best = Best(o, x, cv);
@@ -327,7 +327,8 @@ namespace Engine
             if (m.family == Family.binomial && y.Any(v => v < 0 || v > 1)) throw new InputException("binomial Y must lie in [0, 1]");
             if ((m.family == Family.poisson && y.Any(v => v < 0)) || ((m.family == Family.gamma || m.family == Family.inverse_gaussian) && y.Any(v => v <= 0)))
                 throw new InputException($"Y out of the range of the {m.family} family");
-            var mu = y.Map(v => m.family == Family.binomial ? (v + 0.5) / 2 : (v + y.Average()) / 2);
+            double ybar = y.Average();
+            var mu = y.Map(v => m.family == Family.binomial ? (v + 0.5) / 2 : (v + ybar) / 2);
             var eta = mu.Map(link.eta);
             V beta = null;
             double dev = double.MaxValue;
@@ -356,7 +357,7 @@ namespace Engine
                 method = $"IRLS, {m.family} family, {(m.link == Link.canonical ? canonical : m.link)} link",
                 tbl = Bond(M.Build.DenseOfColumnVectors(beta, se, zs, zs.Map(v => 2 * Normal.CDF(0, 1, -Math.Abs(v))))),
                 resid_dev = dev,
-                resid_null = y.Sum(v => deviance(v, y.Average())),
+                resid_null = y.Sum(v => deviance(v, ybar)),
                 fisher_it = (ushort)it,
                 convergence = converged,
                 y_labels = m.y_labels,
@@ -371,8 +372,7 @@ namespace Engine
             int n = x.RowCount, c = (int)m.ComponentCount;
             if (c < 1 || c > Math.Min(x.ColumnCount, n - 1) || y.RowCount != n) throw new InputException($"components must be from 1 to {Math.Min(x.ColumnCount, n - 1)}");
             var (xm, ym) = (x.ColumnSums() / n, y.ColumnSums() / n);
-            var e = x - M.Build.Dense(n, x.ColumnCount, (r, j) => xm[j]);
-            var f = y - M.Build.Dense(n, y.ColumnCount, (r, j) => ym[j]);
+            var (e, f) = (Centred(x), Centred(y));
             double ssx = e.FrobeniusNorm() * e.FrobeniusNorm(), ssy = f.FrobeniusNorm() * f.FrobeniusNorm();
             var (W, P, Q, T, U) = (new List<V>(), new List<V>(), new List<V>(), new List<V>(), new List<V>());
             for (int a = 0; a < c; a++)
@@ -411,7 +411,11 @@ namespace Engine
 
         // ---- decomposition ----
 
-        static M Centred(M x) => x - M.Build.Dense(x.RowCount, x.ColumnCount, (r, c) => x.Column(c).Average());
+        static M Centred(M x)
+        {
+            var means = x.ColumnSums() / x.RowCount;
+            return x - M.Build.Dense(x.RowCount, x.ColumnCount, (r, c) => means[c]);
+        }
 
         static O_svd SvdFit(Svd m)
         {
@@ -507,10 +511,12 @@ namespace Engine
             var x = Data(m.M, "data");
             int n = x.RowCount, p = x.ColumnCount, k = (int)m.k;
             if (k < 1 || k >= p || n <= p) throw new InputException($"factors must be from 1 to {p - 1}, with more rows than columns");
-            var sd = V.Build.Dense(p, j => Math.Sqrt(Centred(x).Column(j).DotProduct(Centred(x).Column(j)) / (n - 1)));
-            var z = Centred(x) * M.Build.DiagonalOfDiagonalVector(1 / sd);
+            var xc = Centred(x);
+            var sd = V.Build.Dense(p, j => Math.Sqrt(xc.Column(j).DotProduct(xc.Column(j)) / (n - 1)));
+            var z = xc * M.Build.DiagonalOfDiagonalVector(1 / sd);
             var r = z.TransposeThisAndMultiply(z) / (n - 1);
-            var h = V.Build.Dense(p, j => 1 - 1 / r.Inverse()[j, j]);
+            var rInverse = r.Inverse();
+            var h = V.Build.Dense(p, j => 1 - 1 / rInverse[j, j]);
             M lam = null;
             for (int it = 0; it < 1000; it++)
             {
@@ -536,7 +542,7 @@ namespace Engine
             result.Lam = Bond(lam);
             result.T = Bond(rot);
             result.psi = psi.ToList();
-            result.F = Bond(m.scores == ScoresType.regression ? z * r.Inverse() * lam : z * ipsi * lam * (lam.TransposeThisAndMultiply(ipsi * lam)).Inverse());
+            result.F = Bond(m.scores == ScoresType.regression ? z * rInverse * lam : z * ipsi * lam * (lam.TransposeThisAndMultiply(ipsi * lam)).Inverse());
             result.loglik = -(n - 1) / 2.0 * fit;
             result.df = (uint)Math.Max(df, 0);
             result.statistic = new Pair<string, double> { first = "chi2", second = chi };
@@ -949,7 +955,11 @@ namespace Engine
             return columns;
         }
 
-        static double Var(IList<double> x) => x.Sum(v => Math.Pow(v - x.Average(), 2)) / (x.Count - 1);
+        static double Var(IList<double> x)
+        {
+            double mean = x.Average();
+            return x.Sum(v => Math.Pow(v - mean, 2)) / (x.Count - 1);
+        }
 
         /// <summary>Ranks from 1, ties sharing their mean rank.</summary>
         static double[] Ranks(IList<double> x)
@@ -1227,11 +1237,11 @@ namespace Engine
         static O_levene Levene(Levene m)
         {
             var z = m.data.Zip(m.groups, (v, g) => (v, g)).Where(p => !double.IsNaN(p.v)).GroupBy(p => p.g, p => p.v)
-                .Select(g => g.Select(v => Math.Abs(v - g.Average())).ToArray()).ToList();
+                .Select(g => { double mean = g.Average(); return g.Select(v => Math.Abs(v - mean)).ToArray(); }).ToList();
             if (z.Count < 2 || z.Any(g => g.Length < 2)) throw new InputException("Levene's test needs two or more groups of two or more values");
             int n = z.Sum(g => g.Length), k = z.Count;
             double mean = z.SelectMany(g => g).Average();
-            double between = z.Sum(g => g.Length * Math.Pow(g.Average() - mean, 2)), within = z.Sum(g => g.Sum(v => Math.Pow(v - g.Average(), 2)));
+            double between = z.Sum(g => g.Length * Math.Pow(g.Average() - mean, 2)), within = z.Sum(g => (g.Length - 1) * Var(g));
             double w = (n - k) / (k - 1.0) * between / within, p = 1 - FisherSnedecor.CDF(k - 1, n - k, w);
             var result = new O_levene
             {
