@@ -49,7 +49,6 @@ namespace parietal
                 Button("buttonL" + (i == 0 ? "" : "" + (i + 1)), "<", 138, top + 29, (s, e) => Move(chosen[n], listBox1));
             }
             optionsTop = Math.Max(175, 71 + roles.Length * (listHeight + 20));
-            ClientSize = new Size(351, optionsTop + 40);
 
             H_General.SetTitleBars(this);
 
@@ -85,16 +84,22 @@ namespace parietal
         {
             Button("buttonCancel", "Cancel", 183, optionsTop + 10, (s, a) => Close());
             Button("buttonCommit", "Commit", 264, optionsTop + 10, (s, a) => Commit());
-            var help = new LinkLabel { Name = "linkLabel1", Text = "help", AutoSize = true, Location = new Point(12, optionsTop + 14) };
+            Controls.Add(HelpLink(new Point(12, optionsTop + 14)));
+            ClientSize = new Size(351, optionsTop + 45);
+            H_General.SetAllControlsFont(Controls);
+            base.OnLoad(e);
+        }
+
+        /// <summary>The help link, as FormLevene has it.</summary>
+        internal static LinkLabel HelpLink(Point location)
+        {
+            var help = new LinkLabel { Name = "linkLabel1", Text = "help", AutoSize = true, Location = location };
             help.LinkClicked += (s, a) =>
             {
                 try { H_General.VisitLink(); }
                 catch { MessageBox.Show("Unable to open link that was clicked."); }
             };
-            Controls.Add(help);
-            ClientSize = new Size(351, optionsTop + 45);
-            H_General.SetAllControlsFont(Controls);
-            base.OnLoad(e);
+            return help;
         }
 
         private void Refuse(string message)
@@ -186,6 +191,20 @@ namespace parietal
         /// </summary>
         protected double[,] Columns(int role, int count = 0, int least = 1)
         {
+            var indices = Indices(role, count, least);
+            return H_Parsing.SelectionToMatrix(ref selection, ref indices);
+        }
+
+        /// <summary>The chosen columns of a role as text (blanks as ""), with the same checks as Columns.</summary>
+        protected string[,] Texts(int role)
+        {
+            var indices = Indices(role, 0, 1);
+            return H_Parsing.SelectionToMatrix_string(ref selection, ref indices);
+        }
+
+        /// <summary>The selection's column numbers of a role's chosen headers, after FormLevene's checks.</summary>
+        private List<int> Indices(int role, int count, int least)
+        {
             var labels = Labels(role);
             if (labels.Count < Math.Max(1, least))
                 throw new InputError(roles.Length == 1 && least <= 1 ? "Something went wrong with variable selection." : $"Choose at least {least} column(s) for {roles[role]}.");
@@ -196,16 +215,7 @@ namespace parietal
             var indices = H_Parsing.SelectionIndex(ref selection, ref labels);
             if (indices.Count == 0)
                 throw new InputError("Indexing ran into problems. Please recheck your data.");
-            return H_Parsing.SelectionToMatrix(ref selection, ref indices);
-        }
-
-        /// <summary>The chosen columns of a role as text (blanks as ""), with the same checks as Columns.</summary>
-        protected string[,] Texts(int role)
-        {
-            Columns(role);
-            var labels = Labels(role);
-            var indices = H_Parsing.SelectionIndex(ref selection, ref labels);
-            return H_Parsing.SelectionToMatrix_string(ref selection, ref indices);
+            return indices;
         }
 
         /// <summary>A count of components for the columns of a role: from 1 to as many as there are columns.</summary>

@@ -129,13 +129,7 @@ namespace parietal
             ClientSize = new Size(300, 130);
             Controls.Add(new Label { Name = "labelName", Text = "Parietal", AutoSize = true, Location = new Point(20, 20) });
             Controls.Add(new Label { Name = "labelVersion", Text = "version " + typeof(FormAbout).Assembly.GetName().Version, AutoSize = true, Location = new Point(20, 45) });
-            var help = new LinkLabel { Name = "linkLabel1", Text = "help", AutoSize = true, Location = new Point(20, 95) };
-            help.LinkClicked += (s, e) =>
-            {
-                try { H_General.VisitLink(); }
-                catch { MessageBox.Show("Unable to open link that was clicked."); }
-            };
-            Controls.Add(help);
+            Controls.Add(FormBase.HelpLink(new Point(20, 95)));
             var ok = new Button { Name = "buttonOk", Text = "OK", Location = new Point(205, 90), Size = new Size(75, 23) };
             ok.Click += (s, e) => Close();
             Controls.Add(ok);
