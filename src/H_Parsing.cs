@@ -300,8 +300,9 @@ public static class H_Parsing
 
         // The last used cell gives the rightmost used column. On an empty sheet it is column 1,
         // which is reused; otherwise output starts one column to its right.
-        int freeCol = sheet.Cells.SpecialCells(XlCellType.xlCellTypeLastCell, Type.Missing).Column;
-        if(freeCol != 1) freeCol += 1;
+        Range lastCell = sheet.Cells.SpecialCells(XlCellType.xlCellTypeLastCell, Type.Missing);
+        int freeCol = lastCell.Column;
+        if(freeCol != 1 || lastCell.Value2 != null) freeCol += 1;
 
 
         Range topicRng = sheet.Cells[1, freeCol];
@@ -349,9 +350,11 @@ public static class H_Parsing
 
         Worksheet sheet = workingWorkbook.Sheets[sheetName];
 
-        int freeCol = sheet.Cells.SpecialCells(XlCellType.xlCellTypeLastCell, Type.Missing).Column;
+        // Column 1 is reused only when the sheet is empty, i.e. its last cell is an empty A1.
+        Range lastCell = sheet.Cells.SpecialCells(XlCellType.xlCellTypeLastCell, Type.Missing);
+        int freeCol = lastCell.Column;
 
-        if (freeCol != 1) freeCol += 1;
+        if (freeCol != 1 || lastCell.Value2 != null) freeCol += 1;
 
 
         Range topicRng = sheet.Cells[1, freeCol];

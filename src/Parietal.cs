@@ -132,7 +132,11 @@ public static class Parietal {
             //DONTWAIT to ensure we don't hang up excel
             var zret = Parietal.sockCoeval.ReceiveFrame(ZSocketFlags.DontWait, out error);
             if (error == ZError.None) {
-                var resultEnvelope = H_Zmq.UnpackZfResponse(ref zret).Item2;
+                var (resultMeta, resultEnvelope) = H_Zmq.UnpackZfResponse(ref zret);
+
+                // A reply to another request (a late engine check, a call that timed out) is
+                // passed over, and polling goes on for this call's own reply.
+                if (resultMeta.profile.txn_id != request.profile.txn_id) continue;
 
                 if (resultEnvelope.child.Deserialize().kind != pn.Kind.OLS) break;
 

@@ -28,6 +28,7 @@ public class JobsTests
         double sxx = X.Sum(x => Math.Pow(x - X.Average(), 2)), slope = X.Zip(Y, (x, y) => (x - X.Average()) * y).Sum() / sxx;
         double intercept = Y.Average() - slope * X.Average(), rss = X.Zip(Y, (x, y) => Math.Pow(y - intercept - slope * x, 2)).Sum();
 
+        Rig.LeaveStaleReply();
         XlCall.Enter("=pn.lm(A2:A11,B2:B11)", new ExcelReference(0, 0, 3, 3, sheet));
 
         Assert.Equal(new object[] { "Coef", "SE", "tStat", "pVal" }, Enumerable.Range(4, 4).Select(c => sheet.Get(1, c)));
@@ -55,6 +56,7 @@ public class JobsTests
         Assert.Equal(new[] { "a", "b" }, Rig.Find<ListBox>(form, "listBox1").Items.Cast<string>());
         Rig.Choose(form, "listBox1", "buttonR", "a", "b");
 
+        Rig.LeaveStaleReply();
         Assert.Empty(Rig.Click(form, "buttonCommit"));
 
         var result = Rig.ActiveSheet;

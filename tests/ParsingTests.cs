@@ -32,5 +32,20 @@ public class ParsingTests
         Assert.Equal("second", outSheet.Get(1, 3));
         Assert.Contains((1, 3), outSheet.Bold);
         Assert.Equal("NaN", outSheet.Get(4, 3));
+
+        // A sheet whose only data is in column 1 takes the next block in column 2, whichever dump comes first.
+        object[,] column = { { 1.0 }, { 2.0 } };
+        var list = new List<double> { 3.0 };
+        H_Parsing.OpenNewSheet("array first");
+        H_Parsing.DumpArray2dToSheet(ref column, "array first", "column", 0);
+        H_Parsing.DumpListToSheet(ref list, "array first", "list", 0);
+        H_Parsing.OpenNewSheet("list first");
+        H_Parsing.DumpListToSheet(ref list, "list first", "list", 0);
+        H_Parsing.DumpArray2dToSheet(ref column, "list first", "column", 0);
+
+        var arrayFirst = sheet.Application.ActiveWorkbook.Sheets["array first"];
+        var listFirst = sheet.Application.ActiveWorkbook.Sheets["list first"];
+        Assert.Equal(new object[] { "column", 2.0, "list", 3.0 }, new[] { arrayFirst.Get(1, 1), arrayFirst.Get(4, 1), arrayFirst.Get(1, 2), arrayFirst.Get(3, 2) });
+        Assert.Equal(new object[] { "list", 3.0, "column", 2.0 }, new[] { listFirst.Get(1, 1), listFirst.Get(3, 1), listFirst.Get(1, 2), listFirst.Get(4, 2) });
     }
 }

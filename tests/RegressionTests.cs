@@ -27,6 +27,7 @@ public class RegressionTests
         {
             Data();
             var form = open();
+            Rig.LeaveStaleReply();
             var sheet = Rig.Commit(form, new[] { "y" }, new[] { "x1", "x2" });
             Assert.Equal(form is FormOlst ? "OLST" : "OLS", sheet.Get(3, 2));
             Assert.Equal(new object[] { "var", "Coef", "SE", "tStat", "pVal" }, Enumerable.Range(3, 5).Select(c => sheet.Get(3, c)));

@@ -88,6 +88,16 @@ static class Rig
         return ActiveSheet;
     }
 
+    /// <summary>Sends a ping and leaves its reply unread on the coeval socket, as a late engine check does.</summary>
+    public static void LeaveStaleReply()
+    {
+        var request = new pn.Request { route = { addr_orgn = Parietal.addrOrgn, addr_dest = Parietal.addrDest }, profile = { txn_id = "stale", reason = pn.Reason.work } };
+        request.polyModel = pnSerialize<pn.PolyModel>.doSerialization(new pn.PolyModel { child = pnSerialize<pn.Stub>.doSerialization(new pn.Stub { kind = pn.Kind.DFLT }) });
+        var buffer = pnMarshal.doMarshaling(request);
+        Parietal.sockPush.Send(new ZeroMQ.ZFrame(buffer.Data.Array, buffer.Data.Offset, buffer.Data.Count));
+        Thread.Sleep(200);
+    }
+
     /// <summary>Kinds the engine received since the count given.</summary>
     public static List<pn.Kind> ReceivedSince(int count)
     {

@@ -319,13 +319,20 @@ namespace parietal
                 return;
             }
 
-            var (status, zf_incoming) = H_Zmq.ReceiveFromEngine(H_Zmq.ReceiveFrom.Coeval, 20000);
-            if (!status)
+            pn.Response rsp;
+            pn.PolyResult rsp_poly;
+            do
             {
-                Refuse("Something went wrong. Make sure engine is up and running and doublecheck your data selection.");
-                return;
+                var (status, zf_incoming) = H_Zmq.ReceiveFromEngine(H_Zmq.ReceiveFrom.Coeval, 20000);
+                if (!status)
+                {
+                    Refuse("Something went wrong. Make sure engine is up and running and doublecheck your data selection.");
+                    return;
+                }
+                (rsp, rsp_poly) = H_Zmq.UnpackZfResponse(ref zf_incoming);
             }
-            var (rsp, rsp_poly) = H_Zmq.UnpackZfResponse(ref zf_incoming);
+            // A reply to another request (a late engine check, a call that timed out) is passed over.
+            while (rsp.profile.txn_id != rq.profile.txn_id);
             var head = rsp_poly.child.Deserialize();
             if (head.kind != spec.kind)
                 Refuse("Process(): Wrong model type.");

@@ -23,6 +23,10 @@ namespace parietal
         //
         private string SheetName;
         //
+        // Id of the request sent, to tell its reply from replies to earlier requests
+        //
+        private string TxnId;
+        //
         // memory for result block, statistic block
         //
         private object[,] info_block,
@@ -169,11 +173,16 @@ namespace parietal
                 //    result will be dumped here
                 SheetName = H_General.CreateSheetName(Convert.ToBase64String(Guid.NewGuid().ToByteArray()));
 
-                //	  retrieve response frame
+                //	  retrieve response frame, passing over replies to other requests (a late
+                //	  engine check, a call that timed out)
                 var (status, zf_incoming) = H_Zmq.ReceiveFromEngine(H_Zmq.ReceiveFrom.Coeval, 20000);
+                while (status && H_Zmq.UnpackZfResponse(ref zf_incoming).Item1.profile.txn_id != TxnId)
+                    (status, zf_incoming) = H_Zmq.ReceiveFromEngine(H_Zmq.ReceiveFrom.Coeval, 20000);
 
                 if (status == true)
                 {
+                    // The check above read the frame; Process reads it again from its start.
+                    zf_incoming.Position = 0;
                     // semantically dispatch result
                     if (Process(ref zf_incoming) == true)
                         WriteToSheet();
@@ -364,7 +373,7 @@ namespace parietal
                     }
 
                     colVec.Add(data_matrix[j, i]);
-                    groups.Add(headers[i]);
+                    groups.Add(headers[selectedIndices[i] - 1]);
 
                 }
             }
@@ -379,7 +388,7 @@ namespace parietal
                 },
                 profile =
                 {
-                    txn_id = H_General.GenerateUuid(),
+                    txn_id = TxnId = H_General.GenerateUuid(),
                     find_id = "",
                     status = pn.Status.waiting,
                     reason = pn.Reason.work

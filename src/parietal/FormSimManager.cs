@@ -63,8 +63,8 @@ namespace parietal
 
         private void button2_Click(object sender, EventArgs e)
         {
-            // Any failure, including no row being selected, is swallowed here, so a kill that did
-            // not go out gives no message.
+            // Any failure, including no row being selected, is shown, so a kill that did not go
+            // out is not taken for sent.
             try
             {
                 var buff = CreateRequest(btnOption.kill);
@@ -73,8 +73,9 @@ namespace parietal
                 // the next Update.
                 SendToEngine(ref buff);
             }
-            catch
+            catch (Exception er)
             {
+                MessageBox.Show(er.Message);
             }
         }
 
@@ -96,8 +97,8 @@ namespace parietal
 
                 SendToEngine(ref buff);
 
-                // Waits up to 10000 ms on the async channel; a timeout or failure leaves the sheet
-                // untouched with no message.
+                // Waits up to 10000 ms on the async channel; a timeout leaves the sheet untouched
+                // with no message.
                 var (success, zf_incoming) = H_Zmq.ReceiveFromEngine(H_Zmq.ReceiveFrom.Async, 10000);
                 {
                     if (success)
@@ -148,8 +149,9 @@ namespace parietal
                     }
                 }
             }
-            catch
+            catch (Exception er)
             {
+                MessageBox.Show(er.Message);
             }
         }
 
@@ -169,8 +171,9 @@ namespace parietal
 
                 SendToEngine(ref buff);
             }
-            catch
+            catch (Exception er)
             {
+                MessageBox.Show(er.Message);
             }
         }
 

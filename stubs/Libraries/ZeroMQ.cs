@@ -44,6 +44,8 @@ namespace ZeroMQ
             return rest;
         }
 
+        public long Position { get => position; set => position = (int)value; }
+
         internal byte[] Bytes => bytes;
     }
 
