@@ -106,6 +106,20 @@ public static class H_Zmq
     }
 
     /// <summary>
+    /// Polls the coeval socket as ReceiveFromEngine does, passing over replies to other requests (a
+    /// late engine check, a call that timed out) until the reply to txn_id arrives. The frame
+    /// comes back rewound, to be read from its start.
+    /// </summary>
+    public static (bool, ZFrame) ReceiveReplyTo(string txn_id, int tries)
+    {
+        var (status, frame) = ReceiveFromEngine(ReceiveFrom.Coeval, tries);
+        while (status && UnpackZfResponse(ref frame).Item1.profile.txn_id != txn_id)
+            (status, frame) = ReceiveFromEngine(ReceiveFrom.Coeval, tries);
+        if (status) frame.Position = 0;
+        return (status, frame);
+    }
+
+    /// <summary>
     /// Decodes the Bond envelope first, then the nested polymorphic payload it carries; the reply
     /// must be a Response whose polyResult holds a PolyResult. The frame is read from its current
     /// position.

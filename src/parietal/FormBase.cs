@@ -319,20 +319,13 @@ namespace parietal
                 return;
             }
 
-            pn.Response rsp;
-            pn.PolyResult rsp_poly;
-            do
+            var (status, zf_incoming) = H_Zmq.ReceiveReplyTo(rq.profile.txn_id, 20000);
+            if (!status)
             {
-                var (status, zf_incoming) = H_Zmq.ReceiveFromEngine(H_Zmq.ReceiveFrom.Coeval, 20000);
-                if (!status)
-                {
-                    Refuse("Something went wrong. Make sure engine is up and running and doublecheck your data selection.");
-                    return;
-                }
-                (rsp, rsp_poly) = H_Zmq.UnpackZfResponse(ref zf_incoming);
+                Refuse("Something went wrong. Make sure engine is up and running and doublecheck your data selection.");
+                return;
             }
-            // A reply to another request (a late engine check, a call that timed out) is passed over.
-            while (rsp.profile.txn_id != rq.profile.txn_id);
+            var (rsp, rsp_poly) = H_Zmq.UnpackZfResponse(ref zf_incoming);
             var head = rsp_poly.child.Deserialize();
             if (head.kind != spec.kind)
                 Refuse("Process(): Wrong model type.");

@@ -173,16 +173,11 @@ namespace parietal
                 //    result will be dumped here
                 SheetName = H_General.CreateSheetName(Convert.ToBase64String(Guid.NewGuid().ToByteArray()));
 
-                //	  retrieve response frame, passing over replies to other requests (a late
-                //	  engine check, a call that timed out)
-                var (status, zf_incoming) = H_Zmq.ReceiveFromEngine(H_Zmq.ReceiveFrom.Coeval, 20000);
-                while (status && H_Zmq.UnpackZfResponse(ref zf_incoming).Item1.profile.txn_id != TxnId)
-                    (status, zf_incoming) = H_Zmq.ReceiveFromEngine(H_Zmq.ReceiveFrom.Coeval, 20000);
+                //	  retrieve response frame
+                var (status, zf_incoming) = H_Zmq.ReceiveReplyTo(TxnId, 20000);
 
                 if (status == true)
                 {
-                    // The check above read the frame; Process reads it again from its start.
-                    zf_incoming.Position = 0;
                     // semantically dispatch result
                     if (Process(ref zf_incoming) == true)
                         WriteToSheet();
