@@ -87,8 +87,7 @@ public class JobsTests
         var model = new Cvridge { kind = Kind.CVRIDGE, is_async = true, kfolds = 10, points_on_path = points, x_labels = { "x" },
             X = H_Numeric.dblArr2dToBondMtx(new double[20, 1].Fill(i => i % 7)), Y = H_Numeric.dblArr2dToBondMtx(new double[20, 1].Fill(i => 2 * (i % 7) + i % 3)) };
         request.polyModel = pnSerialize<PolyModel>.doSerialization(new PolyModel { child = pnSerialize<Cvridge>.doSerialization(model) });
-        var buffer = pnMarshal.doMarshaling(request);
-        Parietal.sockPush.Send(new ZeroMQ.ZFrame(buffer.Data.Array, buffer.Data.Offset, buffer.Data.Count));
+        Rig.Send(request);
     }
 
     static DataGridViewRow[] Update(FormSimManager form)

@@ -93,9 +93,15 @@ static class Rig
     {
         var request = new pn.Request { route = { addr_orgn = Parietal.addrOrgn, addr_dest = Parietal.addrDest }, profile = { txn_id = "stale", reason = pn.Reason.work } };
         request.polyModel = pnSerialize<pn.PolyModel>.doSerialization(new pn.PolyModel { child = pnSerialize<pn.Stub>.doSerialization(new pn.Stub { kind = pn.Kind.DFLT }) });
+        Send(request);
+        Thread.Sleep(200);
+    }
+
+    /// <summary>Sends a request to the engine as the add-in does, reading no reply.</summary>
+    public static void Send(pn.Request request)
+    {
         var buffer = pnMarshal.doMarshaling(request);
         Parietal.sockPush.Send(new ZeroMQ.ZFrame(buffer.Data.Array, buffer.Data.Offset, buffer.Data.Count));
-        Thread.Sleep(200);
     }
 
     /// <summary>Kinds the engine received since the count given.</summary>
