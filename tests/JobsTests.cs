@@ -92,7 +92,7 @@ public class JobsTests
 
     static DataGridViewRow[] Update(FormSimManager form)
     {
-        Assert.Empty(Rig.Click(form, "button1"));
+        Assert.Empty(Rig.Click(form, "buttonUpdate"));
         return Rig.Find<DataGridView>(form, "dataGridSimManager").Rows.Cast<DataGridViewRow>().ToArray();
     }
 
@@ -104,7 +104,7 @@ public class JobsTests
         Sheets.Fill(new object[,] { { "a" } });
         var form = new FormSimManager();
         form.Show();
-        Rig.Click(form, "button4");
+        Rig.Click(form, "buttonFreeMem");
         Submit(20);
         Submit(5000000);
         Thread.Sleep(300);
@@ -114,19 +114,19 @@ public class JobsTests
         Assert.Equal("working", Cell(rows[1], "Status"));
 
         rows[1].Selected = true;
-        Assert.Empty(Rig.Click(form, "button2"));
+        Assert.Empty(Rig.Click(form, "buttonKill"));
         Thread.Sleep(300);
         rows = Update(form);
         Assert.Equal(new[] { "completed", "cancelled" }, rows.Select(r => Cell(r, "Status")));
 
         rows[0].Selected = true;
-        Assert.Empty(Rig.Click(form, "button3"));
+        Assert.Empty(Rig.Click(form, "buttonFetch"));
         var result = Rig.ActiveSheet;
         Assert.Equal("10-fold Ridge CV", result.Get(1, 3));
         Assert.Equal(new object[] { "var", "(intercept)", "x" }, Enumerable.Range(3, 3).Select(r => result.Get(r, 3)));
         Assert.InRange((double)result.Get(5, 4), 1.5, 2.5);
 
-        Rig.Click(form, "button4");
+        Rig.Click(form, "buttonFreeMem");
         Assert.Empty(Update(form));
     }
 }

@@ -80,10 +80,10 @@ static class Rig
         for (int i = 0; i < 100 && last()?.Cells["Status"].Value.Equals("completed") != true; i++)
         {
             Thread.Sleep(100);
-            Click(jobs, "button1");
+            Click(jobs, "buttonUpdate");
         }
         last().Selected = true;
-        Xunit.Assert.Empty(Click(jobs, "button3"));
+        Xunit.Assert.Empty(Click(jobs, "buttonFetch"));
         jobs.Close();
         return ActiveSheet;
     }

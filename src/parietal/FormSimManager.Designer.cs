@@ -16,11 +16,11 @@ namespace parietal
         private void InitializeComponent()
         {
             this.dataGridSimManager = new System.Windows.Forms.DataGridView();
-            this.button1 = new System.Windows.Forms.Button();
-            this.button2 = new System.Windows.Forms.Button();
-            this.button3 = new System.Windows.Forms.Button();
+            this.buttonUpdate = new System.Windows.Forms.Button();
+            this.buttonKill = new System.Windows.Forms.Button();
+            this.buttonFetch = new System.Windows.Forms.Button();
             this.label1 = new System.Windows.Forms.Label();
-            this.button4 = new System.Windows.Forms.Button();
+            this.buttonFreeMem = new System.Windows.Forms.Button();
             ((System.ComponentModel.ISupportInitialize)(this.dataGridSimManager)).BeginInit();
             this.SuspendLayout();
             // 
@@ -35,41 +35,41 @@ namespace parietal
             this.dataGridSimManager.Size = new System.Drawing.Size(641, 193);
             this.dataGridSimManager.TabIndex = 0;
             // 
-            // button1
+            // buttonUpdate
             // 
-            this.button1.Anchor = System.Windows.Forms.AnchorStyles.Right;
-            this.button1.Font = new System.Drawing.Font("Consolas", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.button1.Location = new System.Drawing.Point(416, 282);
-            this.button1.Name = "button1";
-            this.button1.Size = new System.Drawing.Size(75, 23);
-            this.button1.TabIndex = 1;
-            this.button1.Text = "Update";
-            this.button1.UseVisualStyleBackColor = true;
-            this.button1.Click += new System.EventHandler(this.button1_Click);
+            this.buttonUpdate.Anchor = System.Windows.Forms.AnchorStyles.Right;
+            this.buttonUpdate.Font = new System.Drawing.Font("Consolas", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.buttonUpdate.Location = new System.Drawing.Point(416, 282);
+            this.buttonUpdate.Name = "buttonUpdate";
+            this.buttonUpdate.Size = new System.Drawing.Size(75, 23);
+            this.buttonUpdate.TabIndex = 1;
+            this.buttonUpdate.Text = "Update";
+            this.buttonUpdate.UseVisualStyleBackColor = true;
+            this.buttonUpdate.Click += new System.EventHandler(this.buttonUpdate_Click);
             // 
-            // button2
+            // buttonKill
             // 
-            this.button2.Anchor = System.Windows.Forms.AnchorStyles.Right;
-            this.button2.Font = new System.Drawing.Font("Consolas", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.button2.Location = new System.Drawing.Point(497, 282);
-            this.button2.Name = "button2";
-            this.button2.Size = new System.Drawing.Size(75, 23);
-            this.button2.TabIndex = 2;
-            this.button2.Text = "Try Kill";
-            this.button2.UseVisualStyleBackColor = true;
-            this.button2.Click += new System.EventHandler(this.button2_Click);
+            this.buttonKill.Anchor = System.Windows.Forms.AnchorStyles.Right;
+            this.buttonKill.Font = new System.Drawing.Font("Consolas", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.buttonKill.Location = new System.Drawing.Point(497, 282);
+            this.buttonKill.Name = "buttonKill";
+            this.buttonKill.Size = new System.Drawing.Size(75, 23);
+            this.buttonKill.TabIndex = 2;
+            this.buttonKill.Text = "Try Kill";
+            this.buttonKill.UseVisualStyleBackColor = true;
+            this.buttonKill.Click += new System.EventHandler(this.buttonKill_Click);
             // 
-            // button3
+            // buttonFetch
             // 
-            this.button3.Anchor = System.Windows.Forms.AnchorStyles.Right;
-            this.button3.Font = new System.Drawing.Font("Consolas", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.button3.Location = new System.Drawing.Point(578, 282);
-            this.button3.Name = "button3";
-            this.button3.Size = new System.Drawing.Size(75, 23);
-            this.button3.TabIndex = 0;
-            this.button3.Text = "Fetch";
-            this.button3.UseVisualStyleBackColor = true;
-            this.button3.Click += new System.EventHandler(this.button3_Click);
+            this.buttonFetch.Anchor = System.Windows.Forms.AnchorStyles.Right;
+            this.buttonFetch.Font = new System.Drawing.Font("Consolas", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.buttonFetch.Location = new System.Drawing.Point(578, 282);
+            this.buttonFetch.Name = "buttonFetch";
+            this.buttonFetch.Size = new System.Drawing.Size(75, 23);
+            this.buttonFetch.TabIndex = 0;
+            this.buttonFetch.Text = "Fetch";
+            this.buttonFetch.UseVisualStyleBackColor = true;
+            this.buttonFetch.Click += new System.EventHandler(this.buttonFetch_Click);
             // 
             // label1
             // 
@@ -81,27 +81,27 @@ namespace parietal
             this.label1.TabIndex = 3;
             this.label1.Text = "Simulation Manager";
             // 
-            // button4
+            // buttonFreeMem
             // 
-            this.button4.Anchor = System.Windows.Forms.AnchorStyles.Left;
-            this.button4.Location = new System.Drawing.Point(15, 282);
-            this.button4.Name = "button4";
-            this.button4.Size = new System.Drawing.Size(83, 23);
-            this.button4.TabIndex = 4;
-            this.button4.Text = "Free Mem";
-            this.button4.UseVisualStyleBackColor = true;
-            this.button4.Click += new System.EventHandler(this.button4_Click);
+            this.buttonFreeMem.Anchor = System.Windows.Forms.AnchorStyles.Left;
+            this.buttonFreeMem.Location = new System.Drawing.Point(15, 282);
+            this.buttonFreeMem.Name = "buttonFreeMem";
+            this.buttonFreeMem.Size = new System.Drawing.Size(83, 23);
+            this.buttonFreeMem.TabIndex = 4;
+            this.buttonFreeMem.Text = "Free Mem";
+            this.buttonFreeMem.UseVisualStyleBackColor = true;
+            this.buttonFreeMem.Click += new System.EventHandler(this.buttonFreeMem_Click);
             // 
             // FormSimManager
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(665, 317);
-            this.Controls.Add(this.button4);
+            this.Controls.Add(this.buttonFreeMem);
             this.Controls.Add(this.label1);
-            this.Controls.Add(this.button3);
-            this.Controls.Add(this.button2);
-            this.Controls.Add(this.button1);
+            this.Controls.Add(this.buttonFetch);
+            this.Controls.Add(this.buttonKill);
+            this.Controls.Add(this.buttonUpdate);
             this.Controls.Add(this.dataGridSimManager);
             this.Name = "FormSimManager";
             this.ShowIcon = false;
@@ -113,10 +113,10 @@ namespace parietal
         }
 
         private System.Windows.Forms.DataGridView dataGridSimManager;
-        private System.Windows.Forms.Button button1;
-        private System.Windows.Forms.Button button2;
-        private System.Windows.Forms.Button button3;
+        private System.Windows.Forms.Button buttonUpdate;
+        private System.Windows.Forms.Button buttonKill;
+        private System.Windows.Forms.Button buttonFetch;
         private System.Windows.Forms.Label label1;
-        private System.Windows.Forms.Button button4;
+        private System.Windows.Forms.Button buttonFreeMem;
     }
 }

@@ -51,17 +51,17 @@ namespace parietal
             this.dataGridSimManager.MultiSelect = false;
             this.dataGridSimManager.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
 
-            this.button1.Anchor = AnchorStyles.Right; // Update
-            this.button2.Anchor = AnchorStyles.Right; // Cancel
-            this.button3.Anchor = AnchorStyles.Right; // Fetch
+            this.buttonUpdate.Anchor = AnchorStyles.Right;
+            this.buttonKill.Anchor = AnchorStyles.Right;
+            this.buttonFetch.Anchor = AnchorStyles.Right;
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void buttonUpdate_Click(object sender, EventArgs e)
         {
             updateSimManager();
         }
 
-        private void button2_Click(object sender, EventArgs e)
+        private void buttonKill_Click(object sender, EventArgs e)
         {
             // Any failure, including no row being selected, is shown, so a kill that did not go
             // out is not taken for sent.
@@ -79,7 +79,7 @@ namespace parietal
             }
         }
 
-        private void button3_Click(object sender, EventArgs e)
+        private void buttonFetch_Click(object sender, EventArgs e)
         {
 
             // Checked before anything is sent; when the engine is down the window closes instead
@@ -155,7 +155,7 @@ namespace parietal
             }
         }
 
-        private void button4_Click(object sender, EventArgs e)
+        private void buttonFreeMem_Click(object sender, EventArgs e)
         {
 
             if (!H_Zmq.CheckIfEngineIsUp())
