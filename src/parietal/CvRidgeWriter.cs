@@ -20,7 +20,7 @@ namespace parietal
         object[,] Yh;
         object[,] mse_grid;
         object[,] reg_path;
-        object[,] lambda_path;
+        object[,] alpha_path;
 
         Application xlApp = (Application)ExcelDnaUtil.Application;
 
@@ -47,8 +47,7 @@ namespace parietal
             Yh = H_Numeric.list_to_column_array(rChld.yh);
             mse_grid = H_Numeric.bond_matrix_to_array2d(rChld.mse_grid);
             reg_path = H_Numeric.bond_matrix_to_array2d_xlabels<double>(rChld.reg_path, rChld.x_labels);
-            // Stored in the lambda_path field but filled from alpha_path, which is the ridge grid.
-            lambda_path = H_Numeric.list_to_column_array(rChld.alpha_path);
+            alpha_path = H_Numeric.list_to_column_array(rChld.alpha_path);
         }
 
         public void Run()
@@ -69,7 +68,7 @@ namespace parietal
             H_Parsing.DumpArray2dToSheet(ref tblMain, SheetName, "10-fold Ridge CV", 0);
             H_Parsing.DumpArray2dToSheet(ref tblStats, SheetName, "GoF", 0);
             H_Parsing.DumpArray2dToSheet(ref Yh, SheetName, "Yh", 0);
-            H_Parsing.DumpArray2dToSheet(ref lambda_path, SheetName, "Alpha Path", 1);
+            H_Parsing.DumpArray2dToSheet(ref alpha_path, SheetName, "Alpha Path", 1);
             H_Parsing.DumpArray2dToSheet(ref reg_path, SheetName, "Regularization Path", 0);
             H_Parsing.DumpArray2dToSheet(ref mse_grid, SheetName, "MSE Grid", 1);
 
