@@ -7,7 +7,7 @@ using System.Linq;
 using System.Windows.Forms;
 using ZeroMQ;
 
-using miniExcel = Microsoft.Office.Interop.Excel;
+using Excel = Microsoft.Office.Interop.Excel;
 
 namespace parietal
 {
@@ -20,8 +20,8 @@ namespace parietal
     /// </summary>
     public abstract class FormBase : Form
     {
-        private miniExcel.Application xlApp = (miniExcel.Application)ExcelDnaUtil.Application;
-        private miniExcel.Range selection;
+        private Excel.Application xlApp = (Excel.Application)ExcelDnaUtil.Application;
+        private Excel.Range selection;
         private readonly string[] roles;
         private readonly ListBox listBox1;
         private readonly List<ListBox> chosen = new List<ListBox>();
@@ -58,9 +58,9 @@ namespace parietal
                 Close();
                 return;
             }
-            var sheet = (miniExcel.Worksheet)book.ActiveSheet;
-            miniExcel.Range start = sheet.Application.Selection;
-            if (start.Rows.Count.ToString() == sheet.Rows.Count.ToString())
+            var sheet = (Excel.Worksheet)book.ActiveSheet;
+            Excel.Range start = sheet.Application.Selection;
+            if (start.Rows.Count == sheet.Rows.Count)
                 Refuse("Select the specified region, not entire column(s).");
             else if (start.Areas.Count > 1)
                 Refuse("Cannot reason with multi-area selection.");

@@ -6,7 +6,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using ZeroMQ;
 
-using miniExcel = Microsoft.Office.Interop.Excel;
+using Excel = Microsoft.Office.Interop.Excel;
 
 using pnSerialize = pnSerialize<pn.PolyModel>;
 
@@ -17,7 +17,7 @@ namespace parietal
         //
         // Create invocation context that Excel likes
         //
-        private miniExcel.Application xlApp = (miniExcel.Application)ExcelDnaUtil.Application;
+        private Excel.Application xlApp = (Excel.Application)ExcelDnaUtil.Application;
         //
         // Default backup sheet name is a random Base64 string
         //
@@ -65,8 +65,7 @@ namespace parietal
 
             textBox1.Text = "0.05";
 
-            miniExcel.Workbook activeWorkbook;
-            activeWorkbook = xlApp.ActiveWorkbook;
+            Excel.Workbook activeWorkbook = xlApp.ActiveWorkbook;
 
             // Without a workbook there are no headers to offer, so the dialog closes straight
             // away.
@@ -76,11 +75,11 @@ namespace parietal
                 return;
             }
 
-            miniExcel.Worksheet ActiveSheet = (miniExcel.Worksheet)activeWorkbook.ActiveSheet;
-            miniExcel.Range start = ActiveSheet.Application.Selection;
+            Excel.Worksheet ActiveSheet = (Excel.Worksheet)activeWorkbook.ActiveSheet;
+            Excel.Range start = ActiveSheet.Application.Selection;
             // A selection spanning every row of the sheet means whole columns were picked, and the
             // header row could not be located.
-            if (start.Rows.Count.ToString() == ActiveSheet.Rows.Count.ToString())
+            if (start.Rows.Count == ActiveSheet.Rows.Count)
             {
                 MessageBox.Show("Select the specified region, not entire column(s).");
                 Close();
@@ -296,8 +295,7 @@ namespace parietal
         //
         private Bond.IO.Safe.OutputBuffer CreateRequestPacket()
         {
-            miniExcel.Workbook ActiveBook;
-            ActiveBook = xlApp.ActiveWorkbook;
+            Excel.Workbook ActiveBook = xlApp.ActiveWorkbook;
 
             if (ActiveBook == null)
             {
@@ -306,8 +304,8 @@ namespace parietal
                 return null;
             }
 
-            miniExcel.Worksheet ActiveSheet = (miniExcel.Worksheet)ActiveBook.ActiveSheet;
-            miniExcel.Range selection = ActiveSheet.Application.Selection;
+            Excel.Worksheet ActiveSheet = (Excel.Worksheet)ActiveBook.ActiveSheet;
+            Excel.Range selection = ActiveSheet.Application.Selection;
 
             List<string> selectedNodes = new List<string>();
             foreach (var item in listBox2.Items)
