@@ -23,7 +23,7 @@ public static class H_General {
             // Children get the font before their parent, so the whole tree below the collection
             // ends up in the same font.
             if (ctrl.Controls != null) H_General.SetAllControlsFont(ctrl.Controls); //recurse into child controls
-            ctrl.Font = new Font("Consolas", 10, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+            ctrl.Font = new Font("Consolas", 10, FontStyle.Regular, GraphicsUnit.Point, 0);
         }
     }
 

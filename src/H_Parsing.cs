@@ -82,14 +82,14 @@ public static class H_Parsing
 
         List<int> ixList = new List<int>();
 
-        foreach (string nextCommon in variables)
+        foreach (string variable in variables)
         {
 
             for (int i = 1; i <= noCols; i++)
 
             {
 
-                if (headers.Cells[1, i].Value2.ToString() == nextCommon.ToString())
+                if (headers.Cells[1, i].Value2.ToString() == variable)
 
                 {
                     ixList.Add(i);

@@ -46,9 +46,7 @@ public static class H_Zmq
         outBuffer.Position = 0L;
 
         // Only the success flag is used; the reply frame is discarded unread.
-        bool result = ReceiveFromEngine(ReceiveFrom.Coeval, 100).Item1;
-
-        return result;
+        return ReceiveFromEngine(ReceiveFrom.Coeval, 100).Item1;
     }
 
     /// <summary>
@@ -141,9 +139,7 @@ public static class H_Zmq
     {
         Byte[] bytesArray = zf.Read();
         InputBuffer receivedBuffer = new InputBuffer(new ArraySegment<Byte>(bytesArray));
-        Survey result = Unmarshal<Survey>.From(receivedBuffer);
-
-        return result;
+        return Unmarshal<Survey>.From(receivedBuffer);
     }
 
 }

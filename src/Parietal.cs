@@ -140,7 +140,7 @@ public static class Parietal {
 
                 if (resultEnvelope.child.Deserialize().kind != pn.Kind.OLS) break;
 
-                var msg = ((Bond.IBonded)resultEnvelope.child).Deserialize<pn.O_lm>();
+                var msg = resultEnvelope.child.Deserialize<pn.O_lm>();
 
                 // An engine error string is returned to the cell in place of the table.
                 if (msg.error != null) return msg.error;

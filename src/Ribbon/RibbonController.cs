@@ -21,7 +21,7 @@ namespace Ribbon
         /// </summary>
         override public string GetCustomUI(string RibbonID)
         {
-            string result = @"
+            return @"
       <customUI xmlns='http://schemas.microsoft.com/office/2006/01/customui'>
       <ribbon>
         <tabs>
@@ -117,7 +117,6 @@ namespace Ribbon
         </tabs>
       </ribbon>
     </customUI>";
-            return result;
         }
 
         /// <summary>
