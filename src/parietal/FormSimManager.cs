@@ -224,19 +224,14 @@ namespace parietal
                     // Stores the result in the survey field that the loop below reads.
                     ProcessSurvey(ref zf_incoming);
 
-                    for (int i = 0; i < survey.items.Count(); i++)
+                    for (int i = 0; i < survey.items.Count; i++)
                     {
-                        string txnId = survey.items[i].txn_id;
-                        string kind = survey.items[i].kind.ToString();
-                        string status = survey.items[i].status.ToString();
-                        string timeOfRequest = survey.items[i].time_of_request;
-
                         line_items.Add(new LineItemSimManager()
                         {
-                            Kind = kind,
-                            Status = status,
-                            TimeOfRequest = timeOfRequest,
-                            TxnId = txnId,
+                            Kind = survey.items[i].kind.ToString(),
+                            Status = survey.items[i].status.ToString(),
+                            TimeOfRequest = survey.items[i].time_of_request,
+                            TxnId = survey.items[i].txn_id,
                         });
                     }
                     bindToDataGridControl(line_items);
