@@ -104,9 +104,9 @@ namespace parietal
             arr_xoutput[0, 0] = "var";
             arr_xoutput[0, 1] = "coef";
 
-            for (int iPivot = 0; iPivot < numOfRows; iPivot++)
+            for (int i = 0; i < numOfRows; i++)
             {
-                arr_xoutput[iPivot + 1, 1] = coef_val[iPivot, 0];
+                arr_xoutput[i + 1, 1] = coef_val[i, 0];
             }
 
             return arr_xoutput;

@@ -97,10 +97,10 @@ namespace parietal
             arr_xoutput[0, 1] = "coef";
             arr_xoutput[0, 2] = "serr";
 
-            for (int iPivot = 0; iPivot < numOfRows; iPivot++)
+            for (int i = 0; i < numOfRows; i++)
             {
-                arr_xoutput[iPivot + 1, 1] = xcoeff_data[iPivot, 0];
-                arr_xoutput[iPivot + 1, 2] = xcoeff_data[iPivot, 1];
+                arr_xoutput[i + 1, 1] = xcoeff_data[i, 0];
+                arr_xoutput[i + 1, 2] = xcoeff_data[i, 1];
             }
 
             return arr_xoutput;
